@@ -1,0 +1,12 @@
+using Selridex.MobileApp.Models;
+
+namespace Selridex.MobileApp.Code
+{
+    internal static class ServiceFactory
+    {
+        internal static string webServiceUrl
+        {
+            get { return @"https://service.example?module=mobileAppService&name={0}&secret={1}"; }
+        }
+    }
+}
