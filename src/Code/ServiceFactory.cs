@@ -6,7 +6,7 @@ namespace Selridex.MobileApp.Code
     {
         internal static string webServiceUrl
         {
-            get { return @"https://service.example?module=mobileAppService&name={0}&secret={1}"; }
+            get { return Environment.GetEnvironmentVariable("SELRIDEX_SERVICE_URL") ?? @"https://service.example?module=mobileAppService&name={0}&secret={1}"; }
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Selridex.MobileApp.Helpers
             {
                 // A change away from a date outside the current year marks the control as used.
                 // Picking again within the current year before that leaves it uninitialised.
-                if (e.OldDate.Year != DateTime.Now.Year)
+                if (e.OldDate?.Year != DateTime.Now.Year)
                 {
                     isInitialized = true;
                 }

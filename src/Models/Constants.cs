@@ -132,5 +132,14 @@ namespace Selridex.MobileApp.Models
         xxhdpi=3,
         xxxhdpi = 4,
     };
+    //==============================================================================================
+    public enum ParcelExciseStatus
+    {
+        /// <summary>
+        /// A parcel of synthetic goods owes no excise, so it counts as customs-free; 1 is the
+        /// customs warning.
+        /// </summary>
+        synthetic = 2,
+    };
     #endregion
 }

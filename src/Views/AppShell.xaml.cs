@@ -52,9 +52,9 @@ public partial class AppShell : Shell
     }
 
     void startApplication() {
-        // Language.None means no language has been chosen yet, so the picker is shown before
+        // Language.undefined means no language has been chosen yet, so the picker is shown before
         // login.
-        if (StaticData.language == Language.None) {
+        if (StaticData.language == Language.undefined) {
             loadLanguagePage();
         }
         else {

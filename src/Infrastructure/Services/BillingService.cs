@@ -24,9 +24,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _paymentRequest = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "payusingpoints",
-                requestMessageJson: _paymentRequest.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "payusingpoints",
+                content: _paymentRequest.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             // A null response, a null status or a non-positive status all fall through and keep
             // the internalError default.
@@ -66,9 +66,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getpaymentmethods",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getpaymentmethods",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -106,9 +106,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier, cardId };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "deletecustomercard",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "deletecustomercard",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             // No response body is read; the status code alone decides the result.
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)

@@ -25,9 +25,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getofficelocations",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getofficelocations",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -65,9 +65,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getcatalogdata",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getcatalogdata",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -104,9 +104,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             UserInfo userInfo = new (username: "admin", password: "<service-password>");
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getcatalogdatareg",
-                requestMessageJson: null,
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getcatalogdatareg",
+                content: null,
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             // Returns null on any failure and also when the body does not parse; callers must
             // check for null and get no error code.
@@ -129,9 +129,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getstoragedeclcurrencies",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getstoragedeclcurrencies",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -170,9 +170,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getdeclaresites",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getdeclaresites",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -210,9 +210,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getstorageaddresses",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getstorageaddresses",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {
@@ -271,9 +271,9 @@ namespace Selridex.MobileApp.Infrastructure.Services
             var _request = new { sessionId = StaticData.userSession.sessionInfo.identifier };
 
             ServiceResponseInfo? _responseInfo = await Code.ServiceHelpers.serviceRequestApiAsync(userInfo: userInfo,
-                requestType: "getresources",
-                requestMessageJson: _request.ToJson(),
-                addProjectInfo: true).ConfigureAwait(continueOnCapturedContext: false);
+                methodName: "getresources",
+                content: _request.ToJson(),
+                canRepeat: true).ConfigureAwait(continueOnCapturedContext: false);
 
             if (_responseInfo is not null && _responseInfo.status is not null && _responseInfo.status.responseStatus > 0)
             {

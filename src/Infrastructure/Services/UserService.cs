@@ -27,7 +27,7 @@ namespace Selridex.MobileApp.Infrastructure.Services
             {
                 if (responseMessage.status.responseStatus == ResultCode.success)
                 {
-                    var responseData = responseMessage.responseJson.FromJson<SessionResponse>();
+                    var responseData = responseMessage.responseJson.FromJson<userDataResponse>();
                     // A success code without a usable identifier is downgraded to internalError,
                     // and the session is left exactly as it was.
                     if (responseData != null && responseData.user != null && UtilitiesLocal.IsNotEmpty(responseData.user.identifier))

@@ -72,7 +72,7 @@ public partial class RegisterCustomer2Page : ContentPage
                     "Main Address",
                     txtMobile.Text.Trim(),
                     string.Empty,
-                    customerRegistration.customerRegistration1.isLegal == 1 ? null : dtRegisterDate.Date.Date);
+                    customerRegistration.customerRegistration1.isLegal == 1 ? null : dtRegisterDate.Date?.Date);
             
             return Code.UtilitiesLocal.pushPageTask(new RegisterCustomer3Page(customerRegistration));
         }

@@ -152,7 +152,7 @@ public partial class RegisterCustomer3Page : ContentPage
 			string password = customerRegistration.customerRegistration3.Password.ToHmacSHA256(StaticData.passwordHashSecret);
 			string companyName = customerRegistration.customerRegistration1.CompanyName;
 			string companyCode = customerRegistration.customerRegistration1.CompanyCode;
-			bool isLegal = customerRegistration.customerRegistration1.isLegal;
+			int isLegal = customerRegistration.customerRegistration1.isLegal;
 
 			ResultCode result = await UserService.registerCustomer(new RegistrationData(firstNameEn, lastNameEn, firstNameGe, lastNameGe, personalNo, birthDate, cityId, zip, address, addressName, mobile, phone, mail, code, password, companyName, companyCode, isLegal));
 

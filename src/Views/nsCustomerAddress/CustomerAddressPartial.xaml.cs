@@ -74,7 +74,7 @@ public partial class CustomerAddressPartial : ContentView
         // The address is looked up again in the session list by id. Single throws if that id is
         // missing or appears twice.
         CustomerAddress customerAddress = StaticData.userSession.customerAddresses.Single(x => x.id == customeraddress.id);
-        return CustomerService.changeCustomerAddressAsync(deleteAddress: true, zip: customerAddress.zip, customerAddressID: customerAddress.id.ConvertTo<decimal>());
+        return CustomerService.changeCustomerAddressAsync(delete: true, setMain: null, zip: customerAddress.zip, addressId: customerAddress.id.ConvertTo<decimal>());
     }
 
     void setMainAddressClicked()
@@ -88,6 +88,6 @@ public partial class CustomerAddressPartial : ContentView
     Task<ResultCode> setMainAddressTask()
     {
         CustomerAddress customerAddress = StaticData.userSession.customerAddresses.Single(x => x.id == customeraddress.id);
-        return CustomerService.changeCustomerAddressAsync(setMain: true, zip: customerAddress.zip, customerAddressID: customerAddress.id.ConvertTo<decimal>());
+        return CustomerService.changeCustomerAddressAsync(delete: null, setMain: true, zip: customerAddress.zip, addressId: customerAddress.id.ConvertTo<decimal>());
     }
 }

@@ -380,10 +380,10 @@ public partial class ParcelDeclarePage : ContentPage
                 // Validation allows only letters, digits, '-' and '_'.
                 ResultCode resultService = await ParcelService.declareParcelAsync(new DeclareParcelParams(
                                                 trackingCode: txtTrackingCode.Text.Trim().ToUpper(),
-                                                customerId: StaticData.userSession.customerInfo.identifier,
+                                                identifier: StaticData.userSession.customerInfo.identifier,
                                                 products: productsResult,
                                                 link: txtSender.Text.Trim(),
-                                                currency: (lkpCurrency.SelectedItem as CurrencyInfo)?.currencyId
+                                                currencyID: (lkpCurrency.SelectedItem as CurrencyInfo)?.currencyId
                                                 ));
 
                 if (resultService == ResultCode.success)

@@ -177,7 +177,7 @@ public partial class OfficeMapPage : ContentPage
     async Task<GoogleDirection> getDirectionsAsyc(Location startLocation, Location finalLocation)
     {
         string directionsUrl = getDirectionsUrl(startLocation, finalLocation);
-        string responseStr = await UtilitiesWeb.ServiceRequestJsonAsync(directionsUrl, null);
+        string responseStr = await UtilitiesWeb.ServiceRequestJsonAsync(directionsUrl, null, null);
         GoogleDirection direction = UtilitiesLocal.FromJson<GoogleDirection>(responseStr, serializeOptions);
         return direction;
     }

@@ -1,8 +1,6 @@
 using Selridex.MobileApp.Code;
 using Selridex.MobileApp.Helpers;
-using Selridex.MobileApp.Models.HelperModels;
 using Selridex.MobileApp.Models.ServiceModels;
-using Selridex.MobileApp.Models.Helper;
 
 namespace Selridex.MobileApp.Views.nsParcel;
 

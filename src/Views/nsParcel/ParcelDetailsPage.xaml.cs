@@ -1,5 +1,4 @@
 using System;
-using Selridex.MobileApp.Controllers;
 using Selridex.MobileApp.Helpers;
 using Selridex.MobileApp.Models;
 using Microsoft.Maui.Controls;
@@ -134,8 +133,8 @@ public partial class ParcelDetailsPage : ContentPage
 
     public ParcelDetailsPage(string trackingCode)
     {
-        ShellWrapper shellWrapper = new();
-        // Assigning MainPage swaps the app's root page for a fresh ShellWrapper each time this
+        AppShell shellWrapper = new();
+        // Assigning MainPage swaps the app's root page for a fresh AppShell each time this
         // page is constructed, so whatever navigation stack was there before is replaced.
         Application.Current.MainPage = shellWrapper;
 

@@ -2,7 +2,6 @@ using Selridex.MobileApp.Code;
 using Selridex.MobileApp.Infrastructure.Services;
 using Selridex.MobileApp.Models;
 using Selridex.MobileApp.Models.ServiceModels;
-using Selridex.MobileApp.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

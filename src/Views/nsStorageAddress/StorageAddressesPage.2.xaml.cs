@@ -1,10 +1,6 @@
 using Selridex.MobileApp.Effects;
 using Selridex.MobileApp.Helpers;
 using Selridex.MobileApp.Models;
-using Selridex.MobileApp.Services.Common;
-using Selridex.MobileApp.Services.nsPreload;
-using Selridex.MobileApp.Services.nsApiBlocking;
-using Selridex.MobileApp.Services.nsControls;
 using Selridex.MobileApp.Views.nsControls;
 using Microsoft.Maui.Devices;
 
@@ -12,14 +8,6 @@ namespace Selridex.MobileApp.Views.nsStorageAddress;
 
 public partial class StorageAddressesPage : ContentPage
 {
-    private static StorageAddressesPage pageInstance;
-    private static cHelper helper;
-    private static cPreload preload;
-	private static cNotification notification;
-    private static cViewFunc viewFunc;
-    private static cErrorRetry errorRetry;
-    public static List<clStorageWithAddress.clStorageAddress> oStorageWithAddresses = new();
-
     private cPicker lkpStorage;
     private Label lblTariff;
     private cEditor lblName;
@@ -31,25 +19,6 @@ public partial class StorageAddressesPage : ContentPage
     private cEditor lblZip;
     private cEditor lblCountry;
     private cEditor lblTel;
-
-    public StorageAddressesPage()
-    {
-        InitializeComponent();
-        
-        // These statics are overwritten by each new instance, so they always refer to the most
-        // recently constructed page.
-        pageInstance = this;
-        helper = _Helper;
-        notification = _Notification;
-        fnComponents.SetPageComponents(this);
-
-        preload = new cPreload();
-        // The call is not awaited, so the constructor returns before the storage list has loaded.
-        _ = preload.GetStorages();
-
-        errorRetry = new cErrorRetry(btRetry, fnRetry, false);
-        viewFunc = new cViewFunc(this, gridMain);
-    }
 
     private void InitializeComponent()
     {
@@ -243,104 +212,5 @@ public partial class StorageAddressesPage : ContentPage
         foreach (var view in views)
             stack.Add(view);
         return stack;
-    }
-
-    protected override void OnAppearing()
-    {
-        // Storages load in the background from the constructor, so on first appearance they may
-        // not have arrived yet; in that case fnRetry fills the picker later.
-        if (cPreload.oStorages != null)
-            fnSetDataStorage();
-
-        if (cMenu.oSingleStorages && !header.MenuCounter.IsEnabled)
-        {
-			CustomTabMenu menu = (CustomTabMenu)gridMain.FindByName("storageMenu");
-			menu.SetData();
-
-			header.MenuCounter.Enabled();
-        }
-    }
-
-    private void fnSetDataStorage()
-    {
-        List<string> oStorage = new();
-
-        // Build unique list of storages (by Id)
-        List<clStorageWithAddress.clStorageAddress> oStorageAdd = new();
-        HashSet<int> seenStorageIds = new();
-
-        foreach (var item in clStorageWithAddress._oData.items)
-        {
-            var storage = (clStorageWithAddress.clStorageAddress)item;
-            // HashSet.Add returns false for an Id already seen, so only the first record per Id is
-            // kept and later duplicates are dropped in their original order.
-            if (storage.Id != null && seenStorageIds.Add(storage.Id))
-                oStorageAdd.Add(storage);
-        }
-
-        // If there is nothing to show, fall back to the preloaded result list
-        var source = oStorageAdd.Count > 0 ? oStorageAdd : cPreload.oStorages;
-
-        foreach (var item in source)
-        {
-            var storage = (clStorageWithAddress.clStorageAddress)item;
-            oStorage.Add(storage.storage_name);
-        }
-
-        oStorageWithAddresses = source;
-
-        lkpStorage.ItemsSource = oStorage;
-        // Setting index 0 raises SelectedIndexChanged, which fills the address fields for the
-        // first storage. Assigning a new ItemsSource may also raise it with -1, which fnSetData
-        // ignores.
-        lkpStorage.SelectedIndex = 0;
-    }
-
-    private void fnSetData(int iStorageID)
-    {
-        var storages = lkpStorage?.ItemsSource as List<string>;
-        if (storages == null || storages.Count == 0)
-            return;
-        // Guards against -1 when the picker has no selection, and against an index outside the
-        // current list.
-        if (iStorageID < 0 || iStorageID >= storages.Count)
-            return;
-
-        string selectedStorage = storages[iStorageID];
-
-        // Find the record in the unfiltered preload data by matching the name
-        var record = cPreload.oStorages
-            .Cast<clStorageWithAddress.clStorageAddress>()
-            .FirstOrDefault(r => r.storage_name == selectedStorage);
-
-        if (record == null)
-            return;
-
-        lblTariff.Text = record.tariff_name;
-        lblName.Text = record.address.name_of_recipient;
-        lblAddress1.Text = record.address.line_one;
-        lblAddress1_1.Text = record.address.line_two;
-        lblAddress2.Text = record.address.city;
-        lblCity.Text = record.address.state;
-        lblState.Text = record.address.zipcode;
-        lblZip.Text = record.address.country;
-        lblCountry.Text = record.address.phone;
-        lblTel.Text = record.address.email;
-
-        // Stores the current selection in a shared static, so the last storage viewed here stays
-        // selected after the page is left.
-        clStorageWithAddress.oStorage = new clListItemEx.clItemResult(record.storage_code, record.storage_name);
-    }
-
-    private async Task fnRetry()
-    {
-		// The picker is rebuilt only after the reload has finished.
-		await preload.GetStorages();
-        fnSetDataStorage();
-    }
-
-    private void lkpStorage_SelectedIndexChanged(object sender, EventArgs e)
-    {
-        fnSetData(lkpStorage.SelectedIndex);
     }
 }

@@ -1,7 +1,6 @@
 using Selridex.MobileApp.Code;
 using Selridex.MobileApp.Models;
 using Selridex.MobileApp.Models.ServiceModels;
-using Selridex.MobileApp.Views.nsNumSeries;
 
 namespace Selridex.MobileApp.Views.nsTracking;
 public partial class TrackingMapPage : ContentPage

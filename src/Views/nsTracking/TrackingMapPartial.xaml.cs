@@ -1,8 +1,6 @@
 using Selridex.MobileApp.Code;
-using Selridex.MobileApp.Controls;
 using Selridex.MobileApp.Models;
 using Selridex.MobileApp.Models.ServiceModels;
-using Selridex.MobileApp.Resources.Localization;
 using System;
 using System.Linq;
 

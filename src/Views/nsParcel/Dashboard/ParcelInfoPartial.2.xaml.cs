@@ -27,6 +27,7 @@ namespace Selridex.MobileApp.Views.nsParcel.Dashboard
         private Label lblRed;
         private VerticalStackLayout pnlCustoms;
         private Label lblYellow;
+        private Label lblTransport;
 
         public ParcelInfoPartial()
         {
@@ -55,7 +56,7 @@ namespace Selridex.MobileApp.Views.nsParcel.Dashboard
 
         private void OnTapGestureRecognizerTapped(object? sender, TappedEventArgs? e)
         {
-            this.btnParcelDetails_Clicked(Sender: sender, ev: new());
+            this.openParcelDetailsClicked();
         }
 
         private void InitializeComponent()
@@ -241,8 +242,8 @@ namespace Selridex.MobileApp.Views.nsParcel.Dashboard
             var lblOutForDelivery = CreateStatusLabel("_OutForDelivery", "_WhiteTextColor");
             pnlCourier = CreateStatusPanel("_BlueFrameColor", lblOutForDelivery);
 
-            var lblPayTransportation = CreateStatusLabel("_PayTransportation", "_WhiteTextColor");
-            pnlTransport = CreateStatusPanel("_RedFrameColor", lblPayTransportation);
+            lblTransport = CreateStatusLabel("_PayTransportation", "_WhiteTextColor");
+            pnlTransport = CreateStatusPanel("_RedFrameColor", lblTransport);
 
             lblRed = CreateStatusLabel("_DeclareParcel", "_WhiteTextColor");
             pnlDeclare = CreateStatusPanel("_RedFrameColor", lblRed);

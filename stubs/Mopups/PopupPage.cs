@@ -1,0 +1,71 @@
+// Stand-in for the Mopups library (not served by NuGet): only the members this app calls.
+// PopupPage is the base class of the app's popups (Views/nsPopups) and the root element of their XAML.
+
+using Mopups.Animations;
+
+namespace Mopups.Pages;
+
+public class PopupPage : ContentPage
+{
+    public static readonly BindableProperty AnimationProperty =
+        BindableProperty.Create(nameof(Animation), typeof(ScaleAnimation), typeof(PopupPage));
+
+    // Set from the popups' XAML. The stand-in keeps the values but plays no animation.
+    public ScaleAnimation Animation
+    {
+        get => (ScaleAnimation)GetValue(AnimationProperty);
+        set => SetValue(AnimationProperty, value);
+    }
+
+    // True while OnAppearing was called directly, because the popup is not in a window that
+    // belongs to the application (MAUI's SendAppearing does nothing in that case).
+    bool appearedOutsideWindow;
+
+    // Called by MopupService just before the popup is closed; the app's popups override it.
+    protected virtual Task OnDisappearingAnimationBeginAsync()
+    {
+        return Task.CompletedTask;
+    }
+
+    // A popup that does not handle the back button itself leaves it to whoever shows it,
+    // which closes the popup (see MopupService).
+    protected override bool OnBackButtonPressed()
+    {
+        return false;
+    }
+
+    internal Task RunDisappearingAnimationBeginAsync()
+    {
+        return OnDisappearingAnimationBeginAsync();
+    }
+
+    // Runs the page's appearing lifecycle (OnAppearing and the Appearing event).
+    internal void Appear()
+    {
+        bool appeared = false;
+        EventHandler onAppearing = (sender, e) => appeared = true;
+        Appearing += onAppearing;
+        SendAppearing();
+        Appearing -= onAppearing;
+
+        if (!appeared)
+        {
+            appearedOutsideWindow = true;
+            OnAppearing();
+        }
+    }
+
+    // Runs the page's disappearing lifecycle (OnDisappearing and the Disappearing event).
+    internal void Disappear()
+    {
+        if (appearedOutsideWindow)
+        {
+            appearedOutsideWindow = false;
+            OnDisappearing();
+        }
+        else
+        {
+            SendDisappearing();
+        }
+    }
+}
