@@ -60,7 +60,7 @@ public partial class ParcelInfoPartial : ContentView
             // Single throws when the session holds no office, or more than one, with this
             // OfficeID.
             lblOffice.Text = StaticData.userSession.offices.Single(x => x.OfficeID == (parcelinfo.LastRoute.OfficeID)).OfficeIndex;
-            lblOffice.SetDynamicResource(Label.TextColorProperty, "_ButtonColorDarkBlue");
+            lblOffice.SetDynamicResource(Span.TextColorProperty, "_ButtonColorDarkBlue");
             lblOffice.TextDecorations = TextDecorations.Underline;
         }
         else
@@ -72,7 +72,7 @@ public partial class ParcelInfoPartial : ContentView
 
         if (parcelinfo.LastRoute.RouteTypeID == 60)//Delivered on race
         {
-            lblRace.SetDynamicResource(Label.TextColorProperty, "_ButtonColorDarkBlue");
+            lblRace.SetDynamicResource(Span.TextColorProperty, "_ButtonColorDarkBlue");
             lblRace.TextDecorations = TextDecorations.Underline;
         }
     }
