@@ -55,7 +55,12 @@ public sealed partial class PhoneHost
             window.Created();
             window.Activated();
         });
+        // A saved sign-in starts with the app; its first replies are parsed off the UI thread
+        // (JIT included), so the first wait settles longer.
+        var settle = host.Settle;
+        host.Settle = TimeSpan.FromSeconds(1.5);
         host.WaitIdle();
+        host.Settle = settle;
         return host;
     }
 
@@ -302,7 +307,9 @@ public sealed partial class PhoneHost
         long settle = (long)Settle.TotalMilliseconds;
         while (clock.Elapsed < Cap)
         {
-            if (Phone.Ui.IsIdle && Phone.Ui.QuietMs >= settle && HttpActivity.InFlight == 0 && HttpActivity.QuietMs >= settle) return true;
+            // A reply is read and parsed off the UI thread after the request ends, so the network
+            // settles longer.
+            if (Phone.Ui.IsIdle && Phone.Ui.QuietMs >= settle && HttpActivity.InFlight == 0 && HttpActivity.QuietMs >= 3 * settle) return true;
             Thread.Sleep(10);
         }
         Note($"~ still busy after {Cap.TotalSeconds:0} s");
