@@ -156,7 +156,7 @@ public sealed class Screen
             if (names.TryGetValue(e, out var name))
             {
                 string text = TextOf(e);
-                if (text == "" && !IsMaui(e.GetType()))   // an app partial (e.g. a custom button): its short texts
+                if (text == "")   // a named part without text of its own (an app partial, a panel): its short texts
                 {
                     var texts = new List<string>();
                     CollectTexts(e, texts);

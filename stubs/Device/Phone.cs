@@ -3,6 +3,8 @@
 // that MAUI's plain net10.0 build leaves unimplemented, through MAUI's own SetCurrent/SetDefault.
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
@@ -63,6 +65,7 @@ public sealed class Phone
         SetInternal(typeof(Microsoft.Maui.ApplicationModel.Launcher), "SetDefault", phone.Launcher);
         SetInternal(typeof(Microsoft.Maui.ApplicationModel.Browser), "SetDefault", phone.Browser);
         SetInternal(typeof(Microsoft.Maui.Devices.Sensors.Geolocation), "SetDefault", phone.Geolocation);
+        DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
         return Current = phone;
     }
 
