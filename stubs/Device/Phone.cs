@@ -1,6 +1,7 @@
 // Stand-in for the phone itself: installs the UI thread (dispatcher) and the Essentials services
 // (Preferences, SecureStorage, DeviceInfo, AppInfo, Launcher, Browser, Geolocation, MainThread)
-// that MAUI's plain net10.0 build leaves unimplemented, through MAUI's own SetCurrent/SetDefault.
+// that MAUI's plain net10.0 build leaves unimplemented, through MAUI's own SetCurrent/SetDefault,
+// and the named font sizes through its DependencyService.
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
@@ -63,6 +64,7 @@ public sealed class Phone
         SetInternal(typeof(Microsoft.Maui.ApplicationModel.Launcher), "SetDefault", phone.Launcher);
         SetInternal(typeof(Microsoft.Maui.ApplicationModel.Browser), "SetDefault", phone.Browser);
         SetInternal(typeof(Microsoft.Maui.Devices.Sensors.Geolocation), "SetDefault", phone.Geolocation);
+        Microsoft.Maui.Controls.DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
         return Current = phone;
     }
 
