@@ -156,7 +156,7 @@ public sealed class Screen
             if (names.TryGetValue(e, out var name))
             {
                 string text = TextOf(e);
-                if (text == "" && !IsMaui(e.GetType()))   // an app partial (e.g. a custom button): its short texts
+                if (text == "" && (!IsMaui(e.GetType()) || e is Layout or ContentView or Border))   // an app partial (e.g. a custom button) or a named panel: its short texts
                 {
                     var texts = new List<string>();
                     CollectTexts(e, texts);
