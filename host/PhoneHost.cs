@@ -48,7 +48,12 @@ public sealed partial class PhoneHost
             }
         host.OnUi(() =>
         {
-            MopupService.Instance.PopAllAsync(false);   // a new start shows no popups left from an earlier one
+            // A new start is a new process: popups left from an earlier one are gone, unclosed.
+            foreach (var field in new[] { "popupStack", "closing" })
+            {
+                var list = typeof(MopupService).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MopupService.Instance);
+                list.GetType().GetMethod("Clear").Invoke(list, null);
+            }
             host.App = createApp();
             var application = host.App.Services.GetRequiredService<IApplication>();
             var window = application.CreateWindow(new ActivationState(new MauiContext(host.App.Services)));
