@@ -1,0 +1,83 @@
+using Selridex.MobileApp.Host;
+
+namespace Selridex.MobileApp.Tests;
+
+/// <summary>J26 help pages, J27 side menu (mail, account deletion), J28 tab menu and header.</summary>
+public class SideMenuTests
+{
+    static string page(PhoneHost host) => host.CurrentPage.GetType().Name;
+
+    [Fact]
+    public void HelpPagesGetTheirAddressInTheCurrentLanguageAndTheMailIsAskedFor()
+    {
+        var host = Phone.StartInEnglish();
+        host.Menu();
+        host.Tap("lblRules");
+        Assert.Equal("https://app.example/?module=terms&language=en", host.Text("webView"));
+        host.Tap("btnMenu");
+        Assert.Equal("LogInPage", page(host));
+
+        host.Menu();
+        host.Tap("lblKa");
+        host.Menu();
+        host.Tap("lblFaq");
+        Assert.Equal("https://help-portal.example/?module=mobilefaq&language=ge&id=3", host.Text("webView"));
+        host.Back();
+        host.Menu();
+        host.Tap("lblMail");
+        Assert.Contains("mailto:info@company.example", host.Phone.Opened.Items.Last());
+    }
+
+    [Fact]
+    public void TabMenuSwitchesPagesAndTheHeaderOpensTheSideMenu()
+    {
+        using var server = Phone.StartServer();
+        var host = PaymentTests.SignIn(Phone.Giorgi, Phone.GiorgiPassword);
+        host.Tap("btnHistory");
+        Assert.Equal("ParcelHistoryPage", page(host));
+        host.Tap("btnOffices");
+        Assert.Equal("OfficesPage", page(host));
+        host.Tap("btnAddresses");
+        Assert.Equal("CustomerAddressesPage", page(host));
+        host.Tap("btnDeclare");
+        Assert.Equal("ParcelDeclarePage", page(host));
+        host.Back();
+        host.Tap("btnDashboard");
+        Assert.Equal("ParcelsPage", page(host));
+        host.Tap("btnMenu");
+        Assert.True(host.OnUi(() => host.Shell.FlyoutIsPresented));
+    }
+
+    [Fact]
+    public void DeletionIsRefusedForACustomerWithParcels()
+    {
+        using var server = Phone.StartServer();
+        var host = PaymentTests.SignIn(Phone.Nino, Phone.NinoPassword);
+        lock (server.State) server.State.customers.Single(c => c.email == Phone.Nino).debt = 0;   // paid meanwhile: the app must refresh
+        host.Menu();
+        host.Tap("lblDeleteAccount");
+        host.Tap("btnConfirm");
+        Assert.Equal("Operation failed: user has active parcels", host.Text("lblMessage"));
+        host.Tap("imgBack");
+        Assert.Equal("LogInPage", page(host));
+        lock (server.State) Assert.Contains(server.State.customers, c => c.email == Phone.Nino);
+    }
+
+    [Fact]
+    public void DeletionDoneStartsOverAndTheCredentialsNoLongerLogIn()
+    {
+        using var server = Phone.StartServer();
+        var host = PaymentTests.SignIn(Phone.Giorgi, Phone.GiorgiPassword);
+        host.Menu();
+        host.Tap("lblDeleteAccount");
+        host.Tap("btnConfirm");
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        host.Tap("imgBack");
+        Assert.Equal("LogInPage", page(host));
+        lock (server.State) Assert.DoesNotContain(server.State.customers, c => c.email == Phone.Giorgi);
+
+        host.Type("txtPassword", Phone.GiorgiPassword);
+        host.Tap("btnLogIn");
+        Assert.Equal("User not found", host.Text("lblMessage"));
+    }
+}
