@@ -1,0 +1,87 @@
+using Selridex.MobileApp.Code;
+using Selridex.MobileApp.Helpers;
+using Selridex.MobileApp.Host;
+using Selridex.Server;
+
+namespace Selridex.MobileApp.Tests;
+
+// J18, J19: the main customer's addresses (seeded: Home main, Work, Parents).
+public class CustomerAddressTests
+{
+    static PhoneHost addressesPage()
+    {
+        var host = Phone.Dashboard();
+        host.Tap("btnAddresses");
+        return host;
+    }
+
+    static List<string> serverAddresses(StubServer server)
+    {
+        lock (server.State)
+            return server.State.customers.Single(c => c.email == Phone.Nino).addresses
+                .Select(a => $"{a.title}|{a.city_id}|{a.zip}|{a.address}|{a.is_main}").ToList();
+    }
+
+    static List<string> shownTitles(PhoneHost host) =>
+        host.Screen().Items.Where(i => i.Name == "lblAddressName").Select(i => i.Text).ToList();
+
+    /// <summary>Taps the row's icon, confirms, and closes the success alert.</summary>
+    static void confirmOn(PhoneHost host, string icon)
+    {
+        host.Tap(icon);
+        host.Tap("btnConfirm");
+        Assert.Equal("PopAlert", host.Popup?.GetType().Name);
+        host.Tap("imgBack");
+    }
+
+    [Fact]
+    public void AddAddressRefusesAnEmptyNameThenSendsIt()
+    {
+        using var server = Phone.StartServer();
+        var host = addressesPage();
+        host.Tap("btnAddAddress");
+        host.Pick("lkpCity", "Batumi");
+        host.Pick("lkpZip", "6010");
+        host.Type("txtAddress", "5 Gorgiladze St");
+        host.Tap("btnSaveData");
+        Assert.Equal("AddCustomerAddressPage", host.CurrentPage.GetType().Name);
+        Assert.Equal(host.OnUi(() => UtilitiesLocal.GetColorFromResources("_ErrorFrameBorderColor")),
+                     host.OnUi(() => ((cEntry)host.Screen().Find("txtAddressName").Element).BorderColor));
+        Assert.Equal(3, serverAddresses(server).Count);
+
+        host.Type("txtAddressName", "Office");
+        host.Tap("btnSaveData");
+        Assert.Equal("PopAlert", host.Popup?.GetType().Name);
+        host.Tap("imgBack");
+        Assert.Equal("CustomerAddressesPage", host.CurrentPage.GetType().Name);
+        Assert.Equal(["Home", "Work", "Parents", "Office"], shownTitles(host));
+        Assert.Equal("ბათუმი, 6010, 5 Gorgiladze St", host.Text("lblAddress#4"));
+        Assert.Equal("Office|2|6010|5 Gorgiladze St|0", serverAddresses(server)[3]);
+    }
+
+    [Fact]
+    public void SetMainMovesTheStar()
+    {
+        using var server = Phone.StartServer();
+        var host = addressesPage();
+        confirmOn(host, "imgFavourite#3");
+
+        Assert.Equal(["Home|1|0179|14 Paliashvili St, apt 7|0", "Work|1|0105|3 Rustaveli Ave, floor 5|0", "Parents|3|4600|22 Tamar Mepe St|1"],
+                     serverAddresses(server));
+        var glyphs = host.OnUi(() => host.Screen().Items.Where(i => i.Name == "imgFavourite")
+            .Select(i => ((FontImageSource)((Image)i.Element).Source).Glyph).ToList());
+        string empty = host.OnUi(() => "_IconStarEmpty".GetStringFromResources()), full = host.OnUi(() => "_IconStarFull".GetStringFromResources());
+        Assert.Equal([empty, empty, full], glyphs);
+    }
+
+    [Fact]
+    public void DeleteRemovesTheAddress()
+    {
+        using var server = Phone.StartServer();
+        var host = addressesPage();
+        confirmOn(host, "imgDelete#1");
+
+        Assert.Equal(["Home", "Parents"], shownTitles(host));
+        Assert.Equal(["Home", "Parents"], serverAddresses(server).Select(a => a.Split('|')[0]));
+    }
+}
