@@ -209,6 +209,7 @@ public partial class ParcelDeclarePage : ContentPage
                                             currencyId = s.currencyId,
                                             currencyCode = s.currencyCode
                                         })
+                                        .Distinct()
                                         .ToList();
         }
         else
