@@ -1,0 +1,185 @@
+using System.Diagnostics;
+using Selridex.MobileApp.Helpers;
+using Selridex.MobileApp.Host;
+using Selridex.Server;
+
+namespace Selridex.MobileApp.Tests;
+
+/// <summary>The parcel actions (J13 declare, J14 delete, J15 insure, J16 courier, J29d zip) against the server.</summary>
+public class ParcelActionTests
+{
+    static Customer customer(StubServer server, string email = Phone.Nino) => server.State.customers.Single(c => c.email == email);
+    static Parcel parcel(StubServer server, string code) => customer(server).parcels.SingleOrDefault(p => p.trackingCode == code);
+
+    /// <summary>Signs in without the rules and marketing questions and waits for the dashboard.</summary>
+    static PhoneHost dashboard(StubServer server, string email = Phone.Nino, string password = Phone.NinoPassword)
+    {
+        (customer(server, email).rulesConfirmed, customer(server, email).requestMarketingConfirmation) = (1, false);
+        var host = Phone.LogIn(email, password);
+        for (var clock = Stopwatch.StartNew(); host.CurrentPage is not Views.nsParcel.Dashboard.ParcelsPage && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(100))
+            host.WaitIdle();
+        return host;
+    }
+
+    /// <summary>The tab menu's declare button (the cards' ones come first).</summary>
+    static void openNewDeclaration(PhoneHost host) => host.Tap(host.Screen().Items.Last(i => i.Name == "btnDeclare").Key);
+
+    static bool isRed(PhoneHost host, string name) => host.OnUi(() =>
+        host.Screen().Find(name).Element is var e && (e is cEntry entry ? entry.BorderColor : ((cPicker)e).BorderColor)
+            == (Color)host.Application.Resources["_ErrorFrameBorderColor"]);
+
+    [Fact]
+    public void DeclaringANewParcelWithTwoProductsShowsItPredeclared()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+
+        openNewDeclaration(host);
+        host.Type("txtTrackingCode", " new-track-1 ");
+        host.Tap("pnlSender");
+        host.Type("txtSenderName", "AMA");
+        host.Tap("lstSites#1");
+        host.Pick("lkpCurrency", "USD");
+        host.Pick("lkpGoods", "Books");
+        host.Type("txtPrice", "12.5");
+        host.Tap("pnlAdd");
+        host.Pick("lkpGoods#2", "Shoes");
+        host.Type("txtPrice#2", "40");
+        host.Tap("btnDeclare");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        var declared = parcel(server, "NEW-TRACK-1");
+        Assert.Equal(("amazon.com", 840, 50), (declared.link, declared.currency, declared.LastRoute().RouteTypeID));
+        Assert.Equal([(5, 1250), (2, 4000)], declared.products.Select(p => ((int)p.categoryId, p.price)));
+        host.Tap("imgBack");
+        Assert.Contains(host.Screen().Items, i => i.Name == "lblTrackingCode" && i.Text.StartsWith("NEW-TRACK-1"));
+    }
+
+    [Fact]
+    public void AMissingZipIsAskedForAndSavedWithTheDeclaration()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server, Phone.Company, Phone.CompanyPassword);
+
+        openNewDeclaration(host);
+        Assert.Equal("45 Tsereteli Ave, office 12", host.Text("lblCustAddress"));
+        host.Type("txtTrackingCode", "KT-0001");
+        host.Tap("pnlSender");
+        host.Tap("lstSites#2");
+        host.Pick("lkpCurrency", "EUR");
+        host.Pick("lkpGoods", "Toys");
+        host.Type("txtPrice", "30");
+        host.Pick("lkpZip", "0160");
+        host.Tap("btnDeclare");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        Assert.Equal("0160", customer(server, Phone.Company).addresses.Single(a => a.is_main == "1").zip);
+        Assert.Equal("ebay.com", customer(server, Phone.Company).parcels.Single(p => p.trackingCode == "KT-0001").link);
+        host.Tap("imgBack");
+        Assert.StartsWith("KT-0001", host.Text("lblTrackingCode#2"));
+    }
+
+    [Fact]
+    public void AnArrivedParcelIsDeclaredFromItsCardInItsStoragesCurrency()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+
+        host.Tap("btnDeclare#2");
+        Assert.Equal("GB4471002911UK", host.Text("lblTrackingCode"));
+        Assert.Equal(["GBP"], host.OnUi(() => ((Picker)host.Screen().Find("lkpCurrency").Element).Items.ToList()));
+        host.Tap("pnlSender");
+        host.Type("txtSenderName", "next");
+        host.Tap("lstSites#1");
+        host.Pick("lkpCurrency", "GBP");
+        host.Pick("lkpGoods", "Clothes");
+        host.Type("txtPrice", "25.99");
+        host.Tap("btnDeclare");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        var declared = parcel(server, "GB4471002911UK");
+        Assert.Equal(("next.co.uk", 826, 2599), (declared.link, declared.currency, declared.products.Single().price));
+        host.Tap("imgBack");
+        Assert.Equal("Declared", host.Text("lblDeclare#2"));
+    }
+
+    [Fact]
+    public void DeletingAPredeclaredParcelRemovesIt()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+
+        host.Tap("btnDelete");
+        host.Tap("btnConfirm");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        Assert.Null(parcel(server, "TBA304918277000"));
+        host.Tap("imgBack");
+        Assert.DoesNotContain(host.Screen().Items, i => i.Name == "lblTrackingCode" && i.Text.StartsWith("TBA304918277000"));
+    }
+
+    [Fact]
+    public void InsuringAddsThePremiumAndTheDeclarationOpensReadOnly()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+
+        host.Tap("btnInsurance");
+        host.Tap("btnConfirm");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        var insured = parcel(server, "9400111899223344556677");   // 97.00 USD × 2.70 × 5% = 13.10 GEL
+        Assert.Equal((1, 5846, 4536), (insured.insured, insured.transportationPrice, insured.onlyTransportationPrice));
+        host.Tap("imgBack");
+        Assert.Equal(("Insured", "58.46"), (host.Text("lblInsure"), host.Text("lblPrice#13")));
+
+        host.Tap("btnDeclare#6");
+        Assert.StartsWith("9400111899223344556677", host.Text("lblTrackingCode"));
+        Assert.False(host.OnUi(() => ((VisualElement)host.Screen().Find("btnDeclare").Element).IsEnabled));
+        Assert.Equal("USD", host.OnUi(() => ((Picker)host.Screen().Find("lkpCurrency").Element).SelectedItem is Models.ViewModels.CurrencyInfo c ? c.currencyCode : null));
+    }
+
+    [Fact]
+    public void CourierDeliveryTakesTwoLightParcelsAndRefusesAHeavyOne()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+
+        host.Tap("btnCourier#3");
+        Assert.Equal(["TBA303377120000", "1Z84A7W90311455002", "9400111899200011122233", "TBA303377155000"],
+            host.Screen().Items.Where(i => i.Name == "lblTracking").Select(i => i.Text));
+        host.Tap("imgCheck#2");
+        Assert.Equal("Total weight exceeds 10 kg", host.Text("lblMessage"));
+        host.Tap("imgBack");
+        host.Tap("imgCheck#1");
+        host.Tap("imgCheck#4");
+        Assert.Equal("Confirmation (5.6kg)", host.Text("btnDelivery"));
+        host.Tap("btnDelivery");
+
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        Assert.Equal(["TBA303377120000", "TBA303377155000"], customer(server).parcels.Where(p => p.homeDelivery == 1 && p.raceId == 501).Select(p => p.trackingCode).Order());
+        Assert.Equal(1100, parcel(server, "TBA303377120000").deliveryInvoices.Single().price);   // 5.00 + 6 kg × 1.00
+        host.Tap("imgBack");
+        Assert.IsType<Views.nsParcel.Dashboard.ParcelsPage>(host.CurrentPage);
+    }
+
+    [Fact]
+    public void AFormWithoutTrackingCodeCurrencyOrValidPriceIsNotSent()
+    {
+        using var server = Phone.StartServer();
+        var host = dashboard(server);
+        int count = customer(server).parcels.Count;
+
+        openNewDeclaration(host);
+        host.Tap("pnlSender");
+        host.Tap("lstSites#1");
+        host.Pick("lkpGoods", "Books");
+        host.Type("txtPrice", "12.345");
+        host.Tap("btnDeclare");
+
+        Assert.IsType<Views.nsDeclaration.ParcelDeclarePage>(host.CurrentPage);
+        Assert.True(isRed(host, "txtTrackingCode") && isRed(host, "lkpCurrency") && isRed(host, "txtPrice"));
+        Assert.False(isRed(host, "txtSender"));
+        Assert.Equal(count, customer(server).parcels.Count);
+    }
+}
