@@ -42,9 +42,9 @@ public class DashboardTests
             "Picked up by the addressee"], texts(host, "lblCategory"));
         var codes = texts(host, "lblTrackingCode");
         Assert.Equal(nino(server).parcels.Count, codes.Count);
-        Assert.Equal(["9400111899200011122233", "1Z84A7W90311455002", "TBA303377120000", "TY7731904400TR"], codes[1..5]);
+        Assert.Equal(["9400111899200011122233", "1Z84A7W90311455002", "TBA303377120000", "TBA303377155000", "TY7731904400TR"], codes[1..6]);
 
-        host.Tap("lblRaceExtended#7");   // the parcel that left the USA storage: its flight deadline
+        host.Tap("lblRaceExtended#8");   // the parcel that left the USA storage: its flight deadline
         Assert.Equal(server.State.raceDeadLines["USA"]["en"], host.Text("lblMessage"));
         host.Tap("imgBack");
 
@@ -68,7 +68,7 @@ public class DashboardTests
             new[] { "lblIdentifier", "lblTracking", "lblSender", "lblReceivedWeight", "lblVolumeWeight", "lblTransportationCost", "lblInsuranceCost" }.Select(host.Text));
 
         host.Back();
-        host.Tap("btnParcelDetails#6");
+        host.Tap("btnParcelDetails#7");
         Assert.Equal(["\"GR20261128017\"", "\"zara.com\"", "79.90 EUR", "-", "21.1 GEL"],
             new[] { "lblTracking", "lblSender", "lblPrice", "lblVolumeWeight", "lblTransportationCost" }.Select(host.Text));
     }
@@ -86,7 +86,7 @@ public class DashboardTests
         Assert.Equal(new DateTime(2026, 12, 11, 12, 0, 0).ToString(), texts(host, "lblStatusDate")[0]);
 
         host.Back();
-        host.Tap("lblTrackingCode#11");
+        host.Tap("lblTrackingCode#12");
         Assert.Equal("\"1Z84A7W90312776541\"", host.Text("lblTracking"));
         Assert.Equal(["Arrived in the U.S. warehouse"], texts(host, "lblstatus"));
     }

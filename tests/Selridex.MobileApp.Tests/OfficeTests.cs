@@ -67,7 +67,7 @@ public class OfficeTests
     {
         using var server = Phone.StartServer();
         var host = Phone.Dashboard();
-        host.Tap("lblOfficeExtended#4");   // a parcel card at office 0160
+        host.Tap("lblOfficeExtended#5");   // a parcel card at office 0160
         checkMap(host, server, "Selridex Gldani", "0160");
 
         host.Back();
