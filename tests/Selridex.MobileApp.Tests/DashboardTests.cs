@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Selridex.MobileApp.Host;
 using Selridex.Server;
 
@@ -9,21 +8,11 @@ public class DashboardTests
 {
     static Customer nino(StubServer server) => server.State.customers.Single(c => c.email == Phone.Nino);
 
-    /// <summary>Logs in and waits for the dashboard (the host can call the app idle between getuser and the data loads).</summary>
-    static PhoneHost logIn()
-    {
-        var host = Phone.LogIn(Phone.Nino, Phone.NinoPassword);
-        for (var clock = Stopwatch.StartNew(); host.CurrentPage.GetType().Name == "LogInPage" && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(100))
-            host.WaitIdle();
-        host.WaitIdle();
-        return host;
-    }
-
     /// <summary>The dashboard without the marketing question.</summary>
     static PhoneHost dashboard(StubServer server)
     {
         nino(server).requestMarketingConfirmation = false;
-        return logIn();
+        return Phone.LogIn(Phone.Nino, Phone.NinoPassword);
     }
 
     static List<string> texts(PhoneHost host, string name) =>
@@ -95,7 +84,7 @@ public class DashboardTests
     public void MarketingAnswerIsSavedAndNotAskedAgain()
     {
         using var server = Phone.StartServer();
-        var host = logIn();
+        var host = Phone.LogIn(Phone.Nino, Phone.NinoPassword);
         Assert.Equal("PopMarketing", host.CurrentPage.GetType().Name);
 
         host.Tap("btnDisagree");

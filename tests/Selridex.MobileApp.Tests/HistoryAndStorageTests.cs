@@ -11,7 +11,7 @@ public class HistoryAndStorageTests
         using var server = Phone.StartServer();
         var newestFirst = server.State.customers.Single(c => c.email == Phone.Nino).receivedParcels
             .OrderByDescending(p => p.LastRoute().RouteDate.Value).Select(p => p.trackingCode).ToList();
-        var host = SignedIn();
+        var host = Phone.Dashboard();
         host.Tap("btnHistory");
         Assert.Equal(newestFirst.Take(5), Codes(host));
 
@@ -33,7 +33,7 @@ public class HistoryAndStorageTests
         using var server = Phone.StartServer();
         lock (server.State) server.State.storageAddresses["Spain"] = server.State.storageAddresses["Spain"] with { zip = "hide" };
         var nino = server.State.customers.Single(c => c.email == Phone.Nino);
-        var host = SignedIn();
+        var host = Phone.Dashboard();
         host.Menu();
         host.Tap("lblStorages");
         var storages = host.OnUi(() => ((Picker)host.Screen().Find("lkpStorage").Element).Items.ToList());
@@ -48,16 +48,6 @@ public class HistoryAndStorageTests
         host.Pick("lkpStorage", "UK");
         Assert.Equal("-", host.Text("lblTariff"));
         Assert.Equal($"\"Ref {nino.identifier}\"", host.Text("lblAddress2"));
-    }
-
-    /// <summary>Phone.Dashboard, but waits until the login has left LogInPage (its data loads may pause the network).</summary>
-    static PhoneHost SignedIn()
-    {
-        var host = Phone.LogIn(Phone.Nino, Phone.NinoPassword);
-        Until(host, () => host.Popup != null || host.CurrentPage.GetType().Name != "LogInPage");
-        while (host.Popup != null)
-            host.Tap("imgBack");
-        return host;
     }
 
     static List<string> Codes(PhoneHost host) =>

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Selridex.MobileApp.Helpers;
 using Selridex.MobileApp.Host;
 using Selridex.Server;
@@ -15,10 +14,7 @@ public class ParcelActionTests
     static PhoneHost dashboard(StubServer server, string email = Phone.Nino, string password = Phone.NinoPassword)
     {
         (customer(server, email).rulesConfirmed, customer(server, email).requestMarketingConfirmation) = (1, false);
-        var host = Phone.LogIn(email, password);
-        for (var clock = Stopwatch.StartNew(); host.CurrentPage is not Views.nsParcel.Dashboard.ParcelsPage && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(100))
-            host.WaitIdle();
-        return host;
+        return Phone.LogIn(email, password);
     }
 
     /// <summary>The tab menu's declare button (the cards' ones come first).</summary>

@@ -9,24 +9,13 @@ public class PaymentTests
 {
     static readonly Color red = Color.FromArgb("#E53935");
 
-    /// <summary>Signs in and waits out the first login's quiet spells, closing the popups it opens.</summary>
-    internal static PhoneHost SignIn(string email, string password)
-    {
-        var host = Phone.LogIn(email, password);
-        for (int i = 0; i < 100 && host.Popup == null && host.CurrentPage.GetType().Name == "LogInPage"; i++)
-            host.WaitIdle();
-        while (host.Popup != null)
-            host.Tap("imgBack");
-        return host;
-    }
-
     static Customer customer(StubServer server, string email) { lock (server.State) return server.State.customers.Single(c => c.email == email); }
 
     [Fact]
     public void SavedCardsAreListedAndOneIsDeleted()
     {
         using var server = Phone.StartServer();
-        var host = SignIn(Phone.Nino, Phone.NinoPassword);
+        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
         host.Menu();
         host.Tap("lblPaymentMethods");
         Assert.Equal("Visa", host.Text("lblProvider#1"));
@@ -48,7 +37,7 @@ public class PaymentTests
     public void TopUpWithASavedCardGivesTheBankAddressAndAFailedAnswerPaysNothing()
     {
         using var server = Phone.StartServer();
-        var host = SignIn(Phone.Nino, Phone.NinoPassword);
+        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
         host.Tap("btnFillBalance");
         host.Tap("btnPay");   // no amount, no card
         Assert.Equal("PaymentChoicePage", host.CurrentPage.GetType().Name);
@@ -72,7 +61,7 @@ public class PaymentTests
     public void TheBanksSuccessAnswerShowsTheAlertAndReloadsTheDashboard()
     {
         using var server = Phone.StartServer();
-        var host = SignIn(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
         host.Tap("btnFillBalance");
         host.Type("txtAmount", "12.50");
         host.Tap("pnlBog");

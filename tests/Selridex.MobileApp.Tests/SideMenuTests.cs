@@ -32,7 +32,7 @@ public class SideMenuTests
     public void TabMenuSwitchesPagesAndTheHeaderOpensTheSideMenu()
     {
         using var server = Phone.StartServer();
-        var host = PaymentTests.SignIn(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
         host.Tap("btnHistory");
         Assert.Equal("ParcelHistoryPage", page(host));
         host.Tap("btnOffices");
@@ -52,7 +52,7 @@ public class SideMenuTests
     public void DeletionIsRefusedForACustomerWithParcels()
     {
         using var server = Phone.StartServer();
-        var host = PaymentTests.SignIn(Phone.Nino, Phone.NinoPassword);
+        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
         lock (server.State) server.State.customers.Single(c => c.email == Phone.Nino).debt = 0;   // paid meanwhile: the app must refresh
         host.Menu();
         host.Tap("lblDeleteAccount");
@@ -67,7 +67,7 @@ public class SideMenuTests
     public void DeletionDoneStartsOverAndTheCredentialsNoLongerLogIn()
     {
         using var server = Phone.StartServer();
-        var host = PaymentTests.SignIn(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
         host.Menu();
         host.Tap("lblDeleteAccount");
         host.Tap("btnConfirm");
