@@ -305,16 +305,25 @@ public sealed partial class PhoneHost
         catch (Exception e) { AddError(e); return default; }
     }
 
-    /// <summary>Waits until the UI queue is empty, no HTTP request is in flight, and both stay so for Settle (at most Cap).</summary>
+    /// <summary>
+    /// Waits until the UI queue is empty, no HTTP request is in flight, and the process has not
+    /// been busy on another thread (a reply being parsed), all for Settle (at most Cap).
+    /// </summary>
     public bool WaitIdle()
     {
         var clock = Stopwatch.StartNew();
         long settle = (long)Settle.TotalMilliseconds;
+        var cpu = new Queue<(long at, double used)>();
         while (clock.Elapsed < Cap)
         {
+            long at = clock.ElapsedMilliseconds;
+            double used = Environment.CpuUsage.TotalTime.TotalMilliseconds;
+            cpu.Enqueue((at, used));
+            while (cpu.Count > 1 && at - cpu.ElementAt(1).at >= settle) cpu.Dequeue();
+            bool cpuQuiet = at - cpu.Peek().at >= settle && used - cpu.Peek().used < 0.25 * (at - cpu.Peek().at);
             // A reply is read and parsed off the UI thread after the request ends, so the network
             // settles longer.
-            if (Phone.Ui.IsIdle && Phone.Ui.QuietMs >= settle && HttpActivity.InFlight == 0 && HttpActivity.QuietMs >= 3 * settle) return true;
+            if (cpuQuiet && Phone.Ui.IsIdle && Phone.Ui.QuietMs >= settle && HttpActivity.InFlight == 0 && HttpActivity.QuietMs >= 3 * settle) return true;
             Thread.Sleep(10);
         }
         Note($"~ still busy after {Cap.TotalSeconds:0} s");

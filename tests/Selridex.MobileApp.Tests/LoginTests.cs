@@ -26,7 +26,7 @@ public class LoginTests
 
         host.Type("txtPassword", Phone.NinoPassword);
         host.Tap("btnLogIn");
-        host.Tap("imgBack");
+        Phone.Until(host, () => host.Popup != null).Tap("imgBack");
         Assert.Equal("ParcelsPage", page(host));
         Assert.Equal("25", host.Text("lblBalance"));
         host.Menu();
@@ -42,7 +42,7 @@ public class LoginTests
         string deviceDir = Phone.NewDeviceDir();
         Phone.LogIn(Phone.Giorgi, Phone.GiorgiPassword, deviceDir);
 
-        var host = PhoneHost.Start(deviceDir);
+        var host = Phone.Until(PhoneHost.Start(deviceDir), () => PhoneHost.Current.CurrentPage.GetType().Name != "LogInPage");
         Assert.Equal("ParcelsPage", page(host));
 
         host.Menu();

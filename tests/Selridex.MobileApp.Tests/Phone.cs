@@ -36,6 +36,18 @@ static class Phone
         host.Type("txtEmail", email);
         host.Type("txtPassword", password);
         host.Tap("btnLogIn");
+        return Until(host, () => host.Popup != null || host.CurrentPage.GetType().Name != "LogInPage");
+    }
+
+    /// <summary>
+    /// Waits for what the login brings: the host sees no UI work and no request while the app
+    /// reads a reply on another thread.
+    /// </summary>
+    public static PhoneHost Until(PhoneHost host, Func<bool> done)
+    {
+        for (var clock = System.Diagnostics.Stopwatch.StartNew(); !done() && clock.Elapsed.TotalSeconds < 30; Thread.Sleep(100))
+            host.WaitIdle();
+        host.WaitIdle();
         return host;
     }
 
