@@ -85,7 +85,6 @@ public sealed class Customer
     /// <summary>Received parcels (getcustomerreceivedparcels).</summary>
     public List<Parcel> receivedParcels { get; set; } = [];
     public List<BankCard> cards { get; set; } = [];
-    public List<Message> messages { get; set; } = [];
 }
 
 public sealed record StorageTariffPlan(int tariff_storezone_id, int tariff_id, int storezone, int transp_price, int? transp_cur_id);
@@ -181,13 +180,6 @@ public sealed class BankCard
     public int bankCardType { get; set; }
     public TDate validUntil { get; set; }
     public bool isMain { get; set; }
-}
-
-public sealed class Message
-{
-    public int id { get; set; }
-    public string text { get; set; } = "";
-    public bool isRead { get; set; }
 }
 
 public sealed record Office(decimal OfficeID, int CityID, string OfficeIndex);

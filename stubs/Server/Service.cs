@@ -1,7 +1,6 @@
 // Stands in for the company's mobile-app web service (which can't be had here): checks each
-// request the way the app forms it and does the method's work on the in-memory State. Written from
-// the app's callers (src/Code/ServiceHelpers.cs, src/Infrastructure/Services/*.cs) and the contract
-// notes; every reply is computed from the state.
+// request the way the app forms it and does the method's work on the in-memory State; every reply
+// is computed from the state.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -33,13 +32,9 @@ internal sealed class Service
     readonly string requestSecret;
 
     internal static readonly JsonSerializerOptions Json = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-    static readonly Dictionary<string, int> Storages = new()
-        { ["USA"] = 315, ["Greece"] = 316, ["Turkey"] = 467, ["Italy"] = 598, ["Poland"] = 624, ["Spain"] = 690, ["UK"] = 726, ["France"] = 727 };
-    static readonly int[] KnownRoutes = [50, 65, 991, 992, 993, 994, 995, 996, 997, 60, 83, 75, 999, 51, 21, 3, 111, 115, 101, 118];
     static readonly int[] StorageRoutes = [65, 991, 992, 993, 994, 995, 996, 997];
     static readonly int[] DeclarableRoutes = [50, 60, 75, .. StorageRoutes];
     static readonly int[] InsurableRoutes = [50, .. StorageRoutes];
-    static readonly string[] Languages = ["ka", "en", "ru"];
 
     enum Access { ServiceUser, Login, Session }
     sealed record Method(Access Access, string? IdField, Func<Customer, JsonObject, Payload?> Run);
@@ -66,7 +61,6 @@ internal sealed class Service
             ["getcustomeraddresses"] = S("identifier", (c, _) => P(("customerAddresses", c.addresses))),
             ["changecustomeraddress"] = S("identifier", ChangeCustomerAddress),
             ["addaddress"] = S("identifier", AddAddress),
-            ["updatemessages"] = S("identifier", UpdateMessages),
             ["saveconfirmation"] = S("identifier", SaveConfirmation),
             ["getcustomerparcels"] = S("identifier", (c, _) => P(("customerParcels", c.parcels.Select(p => Wire(c, p)).ToList()))),
             ["getcustomerreceivedparcels"] = S("identifier", ReceivedParcels),
@@ -322,17 +316,6 @@ internal sealed class Service
         return null;
     }
 
-    Payload? UpdateMessages(Customer c, JsonObject b)
-    {
-        var ids = (b["selectedMessages"] as JsonArray ?? throw Invalid("selectedMessages missing"))
-            .Select(n => n is JsonValue v && v.TryGetValue(out decimal d) ? d : throw Invalid("selectedMessages must be numbers")).ToList();
-        var chosen = c.messages.Where(m => ids.Contains(m.id)).ToList();
-        if (chosen.Count != ids.Distinct().Count()) throw Invalid("some messages are not the customer's");
-        foreach (var m in chosen)
-            if (Bool(b, "isDelete") == true) c.messages.Remove(m); else m.isRead = true;
-        return null;
-    }
-
     // ------------------------------------------------------------------ parcel methods
 
     Payload ReceivedParcels(Customer c, JsonObject b)
@@ -573,46 +556,4 @@ internal sealed class Service
     static string? Str(JsonObject o, string key) => o[key] is JsonValue v && v.TryGetValue(out string? s) ? s : null;
     static decimal? Num(JsonObject o, string key) => o[key] is JsonValue v && v.TryGetValue(out decimal d) ? d : null;
     static bool? Bool(JsonObject o, string key) => o[key] is JsonValue v && v.TryGetValue(out bool b) ? b : null;
-
-    // ------------------------------------------------------------------ seed checks
-
-    /// <summary>Refuses a seed on which something the app does with Single(...) or an indexer would throw.</summary>
-    public static void Check(State s)
-    {
-        var problems = new List<string>();
-        void Must(bool ok, string problem) { if (!ok) problems.Add(problem); }
-        foreach (var name in Storages.Keys)
-        {
-            Must(s.storageAddresses.ContainsKey(name), $"storageAddresses lacks {name}");
-            Must(s.raceDeadLines.TryGetValue(name, out var dl) && Languages.All(dl.ContainsKey), $"raceDeadLines lacks {name} in ka/en/ru");
-        }
-        Must(s.declareCurrencies.Count > 0 && s.declareSites.Count > 0, "declareCurrencies and declareSites must not be empty");
-        foreach (var d in s.declareCurrencies) Must(s.currencies.Any(c => c.currencyId == d.currencyId), $"declare currency {d.currencyId} is not in currencies");
-        foreach (var a in s.officeAddresses) Must(a.workhours.Split(',').Length >= 2, $"office address {a.id}/{a.lang}: workhours needs 'label:hours,label:hours'");
-        foreach (var loc in s.officeLocations)
-            foreach (var lang in Languages)
-                Must(s.officeAddresses.Count(a => a.id == loc.id && a.lang == lang) == 1, $"office location {loc.id} needs one address in '{lang}'");
-        foreach (var c in s.customers)
-        {
-            Must(c.addresses.Count == 0 || c.addresses.Count(a => a.is_main == "1") == 1, $"{c.identifier}: exactly one main address");
-            foreach (var a in c.addresses) a.user_id = c.id.ToString(CultureInfo.InvariantCulture);
-            foreach (var p in c.parcels.Concat(c.receivedParcels))
-            {
-                string at = $"{c.identifier} parcel {p.trackingCode}";
-                if (p.Routes.Count == 0 || p.Routes.Any(r => r.RouteDate.Value == null)) { problems.Add($"{at}: needs routes with RouteDate"); continue; }
-                var last = p.LastRoute();
-                Must(KnownRoutes.Contains(last.RouteTypeID), $"{at}: unknown route {last.RouteTypeID}");
-                Must(p.raceId == null || s.races.Any(r => r.raceID == p.raceId), $"{at}: unknown race {p.raceId}");
-                Must(p.products.All(x => s.productCategories.Any(k => k.CategoryID == x.categoryId)), $"{at}: unknown product category");
-                Must(p.currency == null || s.declareCurrencies.Any(d => d.currencyId == p.currency && (p.StorageDid == null || d.storageDid == p.StorageDid)), $"{at}: currency not declarable for its storage");
-                if (last.RouteTypeID == 999)
-                {
-                    var office = s.offices.SingleOrDefault(o => o.OfficeID == last.OfficeID);
-                    var loc = office == null ? null : s.officeLocations.SingleOrDefault(l => l.zipcode == office.OfficeIndex);
-                    Must(loc != null, $"{at}: office {last.OfficeID} needs one office and one office location");
-                }
-            }
-        }
-        if (problems.Count > 0) throw new InvalidDataException("seed data: " + string.Join("; ", problems));
-    }
 }

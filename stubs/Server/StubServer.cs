@@ -2,6 +2,7 @@
 // server on 127.0.0.1 only. `dotnet run --project stubs/Server -- --port 5080 [--data PATH]`, or
 // in-process: `using var server = StubServer.Start();` then point the app at server.ServiceUrl.
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -47,7 +48,8 @@ public sealed class StubServer : IDisposable
             : typeof(StubServer).Assembly.GetManifestResourceStream("Selridex.Server.data.json")!;
         var state = JsonSerializer.Deserialize<State>(stream, new JsonSerializerOptions(Service.Json) { ReadCommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true })
             ?? throw new InvalidDataException("empty seed data");
-        Service.Check(state);
+        foreach (var c in state.customers)
+            foreach (var a in c.addresses) a.user_id = c.id.ToString(CultureInfo.InvariantCulture);
         return state;
     }
 
@@ -93,13 +95,8 @@ public sealed class StubServer : IDisposable
                 int colon = line.IndexOf(':');
                 if (colon > 0) headers[line[..colon].Trim()] = line[(colon + 1)..].Trim();
             }
-            if (headers.TryGetValue("Expect", out var expect) && expect.Equals("100-continue", StringComparison.OrdinalIgnoreCase))
-                await stream.WriteAsync("HTTP/1.1 100 Continue\r\n\r\n"u8.ToArray(), stop.Token);
-
             byte[] body = [];
-            if (headers.TryGetValue("Transfer-Encoding", out var te) && te.Contains("chunked", StringComparison.OrdinalIgnoreCase))
-                body = await reader.ReadChunked();
-            else if (headers.TryGetValue("Content-Length", out var cl) && int.TryParse(cl, out int length) && length > 0)
+            if (headers.TryGetValue("Content-Length", out var cl) && int.TryParse(cl, out int length) && length > 0)
                 body = await reader.ReadBytes(length);
 
             var query = Query(parts.Length > 1 ? parts[1] : "/");
@@ -110,7 +107,7 @@ public sealed class StubServer : IDisposable
                 reply = service.Handle(query.GetValueOrDefault("name"), query.GetValueOrDefault("secret"),
                     headers.GetValueOrDefault("authHeader"), headers.GetValueOrDefault("sessionKey"), Encoding.UTF8.GetString(body));
 
-            bool close = (parts.Length > 2 && parts[2] == "HTTP/1.0") || headers.GetValueOrDefault("Connection", "").Equals("close", StringComparison.OrdinalIgnoreCase);
+            bool close = headers.GetValueOrDefault("Connection", "").Equals("close", StringComparison.OrdinalIgnoreCase);
             byte[] payload = Encoding.UTF8.GetBytes(reply);
             string head = $"HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: {payload.Length}\r\nConnection: {(close ? "close" : "keep-alive")}\r\n\r\n";
             await stream.WriteAsync(Encoding.ASCII.GetBytes(head), stop.Token);
@@ -174,21 +171,6 @@ public sealed class StubServer : IDisposable
             byte[] result = buffer[start..(start + count)];
             start += count;
             return result;
-        }
-
-        public async Task<byte[]> ReadChunked()
-        {
-            using var body = new MemoryStream();
-            while (true)
-            {
-                string size = await ReadLine() ?? throw new EndOfStreamException();
-                int n = Convert.ToInt32(size.Split(';')[0].Trim(), 16);
-                if (n == 0) break;
-                body.Write(await ReadBytes(n));
-                await ReadLine();
-            }
-            while (await ReadLine() is { Length: > 0 }) { }
-            return body.ToArray();
         }
     }
 }
