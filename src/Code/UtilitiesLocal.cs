@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 namespace Selridex.MobileApp.Code
 {
-    #region public static class UtilitiesLocal -----------------------------------------------------
+    #region internal static class UtilitiesLocal ---------------------------------------------------
     /// <summary>
     /// Helpers shared by the whole app: JSON and hashing for the service, value checks and
     /// conversions, resources, taps, navigation and the alert popups.
