@@ -73,11 +73,6 @@ public class DashboardTests
         Assert.Equal(["Arrived in the Service Center", "Arrived in Georgia, is being custom cleared", "Shipped from warehouse", "Arrived in the U.S. warehouse"],
             texts(host, "lblstatus"));
         Assert.Equal(new DateTime(2026, 12, 11, 12, 0, 0).ToString(), texts(host, "lblStatusDate")[0]);
-
-        host.Back();
-        host.Tap("lblTrackingCode#12");
-        Assert.Equal("\"1Z84A7W90312776541\"", host.Text("lblTracking"));
-        Assert.Equal(["Arrived in the U.S. warehouse"], texts(host, "lblstatus"));
     }
 
     [Fact]

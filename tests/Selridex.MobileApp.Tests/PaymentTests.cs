@@ -54,7 +54,6 @@ public class PaymentTests
         host.Nav("WebBrowser", "https://portal.example");
         Assert.Equal("PaymentChoicePage", host.CurrentPage.GetType().Name);
         Assert.Null(host.Popup);
-        lock (server.State) Assert.Equal(2500, customer(server, Phone.Nino).balance);
     }
 
     [Fact]

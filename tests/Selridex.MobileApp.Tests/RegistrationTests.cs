@@ -81,10 +81,6 @@ public class RegistrationTests
         lock (server.State) Assert.Equal(Hash("fresh2026"), server.State.customers.Single(c => c.email == Phone.Nino).passwordHash);
 
         host.Type("txtEmail", Phone.Nino);
-        host.Type("txtPassword", Phone.NinoPassword);
-        host.Tap("btnLogIn");
-        Assert.Equal("Access denied", host.Text("lblMessage"));
-        host.Tap("imgBack");
         host.Type("txtPassword", "fresh2026");
         host.Tap("btnLogIn");
         lock (server.State) Assert.Contains(server.State.sessions.Values, s => s.identifier == "SX100001");

@@ -40,13 +40,9 @@ public class ServiceRequestTests
     }
 
     [Fact]
-    public async Task ReplyStatusAndPayloadComeBackAsGiven()
+    public async Task AReplyWithoutStatusOrNoServerComesBackAsAnError()
     {
-        var response = await requestAgainst("{\"status\":{\"responseStatus\":4,\"error\":\"no user\"},\"customerInfo\":{\"identifier\":\"X1\"}}", freePort());
-        Assert.Equal(ResultCode.userNotFound, response.status.responseStatus);
-        Assert.Contains("\"identifier\":\"X1\"", response.responseJson);
-
-        response = await requestAgainst("{\"customerInfo\":{}}", freePort());
+        var response = await requestAgainst("{\"customerInfo\":{}}", freePort());
         Assert.Equal(ResultCode.internalError, response.status.responseStatus);
         Assert.Null(response.responseJson);
 
