@@ -5,7 +5,7 @@ using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
-// J18, J19: the main customer's addresses (seeded: Home main, Work, Parents).
+// The main customer's addresses: adding one, making one the main one, deleting one (seeded: Home main, Work, Parents).
 public class CustomerAddressTests
 {
     static PhoneHost addressesPage()

@@ -3,7 +3,7 @@ using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
-/// <summary>The dashboard jobs (J8-J12, J25, J29e) as the main customer.</summary>
+/// <summary>The dashboard jobs (parcels by status, details, tracking, the marketing question, paying with points) as the main customer.</summary>
 public class DashboardTests
 {
     static Customer nino(StubServer server) => server.State.customers.Single(c => c.email == Phone.Nino);

@@ -11,7 +11,7 @@ using Selridex.MobileApp.Views.nsOffice;
 
 namespace Selridex.MobileApp.Tests;
 
-// J21 offices list and city filter, J22 office map (its directions can only be followed up to Google's reply).
+// The office list and its city filter, the office map (its directions can only be followed up to Google's reply).
 public class OfficeTests
 {
     static List<string> shownOffices(PhoneHost host) =>

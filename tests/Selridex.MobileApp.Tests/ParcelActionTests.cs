@@ -4,7 +4,7 @@ using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
-/// <summary>The parcel actions (J13 declare, J14 delete, J15 insure, J16 courier, J29d zip) against the server.</summary>
+/// <summary>The parcel actions (declare, delete, insure, courier delivery, a missing zip) against the server.</summary>
 public class ParcelActionTests
 {
     static Customer customer(StubServer server, string email = Phone.Nino) => server.State.customers.Single(c => c.email == email);

@@ -4,7 +4,7 @@ using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
-/// <summary>J23 saved cards, J24 payment choice and the payment page's handling of the bank's answers.</summary>
+/// <summary>The saved cards, the payment choice and the payment page's handling of the bank's answers.</summary>
 public class PaymentTests
 {
     static readonly Color red = Color.FromArgb("#E53935");

@@ -4,7 +4,7 @@ using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
-/// <summary>J4 registration, J6 verification code and J7 password recovery, through the app's pages.</summary>
+/// <summary>Registration, the verification code and password recovery, through the app's pages.</summary>
 public class RegistrationTests
 {
     /// <summary>On RegisterCustomer3Page: asks for a code for mail, closes the "check mail" alert and fills the form with code (else the one sent).</summary>

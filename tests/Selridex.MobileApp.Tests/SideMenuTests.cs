@@ -2,7 +2,7 @@ using Selridex.MobileApp.Host;
 
 namespace Selridex.MobileApp.Tests;
 
-/// <summary>J26 help pages, J27 side menu (mail, account deletion), J28 tab menu and header.</summary>
+/// <summary>The help pages, the side menu (mail, account deletion), the tab menu and the header.</summary>
 public class SideMenuTests
 {
     static string page(PhoneHost host) => host.CurrentPage.GetType().Name;
