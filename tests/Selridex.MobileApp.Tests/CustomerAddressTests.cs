@@ -8,9 +8,9 @@ namespace Selridex.MobileApp.Tests;
 // The main customer's addresses: adding one, making one the main one, deleting one (seeded: Home main, Work, Parents).
 public class CustomerAddressTests
 {
-    static PhoneHost addressesPage()
+    static PhoneHost addressesPage(StubServer server)
     {
-        var host = Phone.Dashboard();
+        var host = Phone.Dashboard(server);
         host.Tap("btnAddresses");
         return host;
     }
@@ -18,33 +18,21 @@ public class CustomerAddressTests
     static List<string> serverAddresses(StubServer server)
     {
         lock (server.State)
-            return server.State.customers.Single(c => c.email == Phone.Nino).addresses
+            return server.Customer().addresses
                 .Select(a => $"{a.title}|{a.city_id}|{a.zip}|{a.address}|{a.is_main}").ToList();
-    }
-
-    static List<string> shownTitles(PhoneHost host) =>
-        host.Screen().Items.Where(i => i.Name == "lblAddressName").Select(i => i.Text).ToList();
-
-    /// <summary>Taps the row's icon, confirms, and closes the success alert.</summary>
-    static void confirmOn(PhoneHost host, string icon)
-    {
-        host.Tap(icon);
-        host.Tap("btnConfirm");
-        Assert.Equal("PopAlert", host.Popup?.GetType().Name);
-        host.Tap("imgBack");
     }
 
     [Fact]
     public void AddAddressRefusesAnEmptyNameThenSendsIt()
     {
         using var server = Phone.StartServer();
-        var host = addressesPage();
+        var host = addressesPage(server);
         host.Tap("btnAddAddress");
         host.Pick("lkpCity", "Batumi");
         host.Pick("lkpZip", "6010");
         host.Type("txtAddress", "5 Gorgiladze St");
         host.Tap("btnSaveData");
-        Assert.Equal("AddCustomerAddressPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("AddCustomerAddressPage", host.Page());
         Assert.Equal(host.OnUi(() => UtilitiesLocal.GetColorFromResources("_ErrorFrameBorderColor")),
                      host.OnUi(() => ((cEntry)host.Screen().Find("txtAddressName").Element).BorderColor));
         Assert.Equal(3, serverAddresses(server).Count);
@@ -53,8 +41,8 @@ public class CustomerAddressTests
         host.Tap("btnSaveData");
         Assert.Equal("PopAlert", host.Popup?.GetType().Name);
         host.Tap("imgBack");
-        Assert.Equal("CustomerAddressesPage", host.CurrentPage.GetType().Name);
-        Assert.Equal(["Home", "Work", "Parents", "Office"], shownTitles(host));
+        Assert.Equal("CustomerAddressesPage", host.Page());
+        Assert.Equal(["Home", "Work", "Parents", "Office"], host.Texts("lblAddressName"));
         Assert.Equal("ბათუმი, 6010, 5 Gorgiladze St", host.Text("lblAddress#4"));
         Assert.Equal("Office|2|6010|5 Gorgiladze St|0", serverAddresses(server)[3]);
     }
@@ -63,8 +51,8 @@ public class CustomerAddressTests
     public void SetMainMovesTheStar()
     {
         using var server = Phone.StartServer();
-        var host = addressesPage();
-        confirmOn(host, "imgFavourite#3");
+        var host = addressesPage(server);
+        host.ConfirmOn("imgFavourite#3");
 
         Assert.Equal(["Home|1|0179|14 Paliashvili St, apt 7|0", "Work|1|0105|3 Rustaveli Ave, floor 5|0", "Parents|3|4600|22 Tamar Mepe St|1"],
                      serverAddresses(server));
@@ -78,10 +66,10 @@ public class CustomerAddressTests
     public void DeleteRemovesTheAddress()
     {
         using var server = Phone.StartServer();
-        var host = addressesPage();
-        confirmOn(host, "imgDelete#1");
+        var host = addressesPage(server);
+        host.ConfirmOn("imgDelete#1");
 
-        Assert.Equal(["Home", "Parents"], shownTitles(host));
+        Assert.Equal(["Home", "Parents"], host.Texts("lblAddressName"));
         Assert.Equal(["Home", "Parents"], serverAddresses(server).Select(a => a.Split('|')[0]));
     }
 }

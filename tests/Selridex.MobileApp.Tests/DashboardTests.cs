@@ -1,46 +1,31 @@
-using Selridex.MobileApp.Host;
-using Selridex.Server;
-
 namespace Selridex.MobileApp.Tests;
 
 /// <summary>The dashboard jobs (parcels by status, details, tracking, the marketing question, paying with points) as the main customer.</summary>
 public class DashboardTests
 {
-    static Customer nino(StubServer server) => server.State.customers.Single(c => c.email == Phone.Nino);
-
-    /// <summary>The dashboard without the marketing question.</summary>
-    static PhoneHost dashboard(StubServer server)
-    {
-        nino(server).requestMarketingConfirmation = false;
-        return Phone.LogIn(Phone.Nino, Phone.NinoPassword);
-    }
-
-    static List<string> texts(PhoneHost host, string name) =>
-        host.Screen().Items.Where(i => i.Name == name).Select(i => i.Text.Replace(" [tap]", "")).ToList();
-
     [Fact]
     public void DashboardGroupsTheParcelsByStatusAndRefreshReloadsThem()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
         Assert.Equal(["25", "18.5", "400", "20"], new[] { "lblBalance", "lblDebt", "lblPoints", "lblPointsAmount" }.Select(host.Text));
         Assert.Equal(["Picked up by a courier", "Arrived in the Service Center", "Arrived in Georgia, is being custom cleared",
             "Shipped from warehouse", "Arrived in the United Kingdom warehouse", "Arrived in the Turkey warehouse",
             "Arrived in the Greece warehouse", "Arrived in the U.S. warehouse", "Warehouse waiting for parcel arrival",
-            "Picked up by the addressee"], texts(host, "lblCategory"));
-        var codes = texts(host, "lblTrackingCode");
-        Assert.Equal(nino(server).parcels.Count, codes.Count);
+            "Picked up by the addressee"], host.Texts("lblCategory"));
+        var codes = host.Texts("lblTrackingCode");
+        Assert.Equal(server.Customer().parcels.Count, codes.Count);
         Assert.Equal(["9400111899200011122233", "1Z84A7W90311455002", "TBA303377120000", "TBA303377155000", "TY7731904400TR"], codes[1..6]);
 
         host.Tap("lblRaceExtended#8");   // the parcel that left the USA storage: its flight deadline
         Assert.Equal(server.State.raceDeadLines["USA"]["en"], host.Text("lblMessage"));
         host.Tap("imgBack");
 
-        lock (server.State) { nino(server).debt = 900; nino(server).parcels.Clear(); }
+        lock (server.State) { server.Customer().debt = 900; server.Customer().parcels.Clear(); }
         host.Refresh();
         Assert.Equal("9", host.Text("lblDebt"));
-        Assert.Empty(texts(host, "lblCategory"));
+        Assert.Empty(host.Texts("lblCategory"));
         Assert.Equal("You have no packages", host.Text("pnlNoParcels"));
     }
 
@@ -48,11 +33,11 @@ public class DashboardTests
     public void DetailsShowTheTappedParcelsFigures()
     {
         using var server = Phone.StartServer();
-        nino(server).parcels.Single(p => p.trackingCode == "TBA303377120000").onlyTransportationPrice = 6000;
-        var host = dashboard(server);
+        server.Customer().parcels.Single(p => p.trackingCode == "TBA303377120000").onlyTransportationPrice = 6000;
+        var host = Phone.Dashboard(server);
 
         host.Tap("btnParcelDetails#4");
-        Assert.Equal("ParcelDetailsPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("ParcelDetailsPage", host.Page());
         Assert.Equal(["\"SX100001\"", "\"TBA303377120000\"", "\"amazon.com\"", "3.2 kg", "1.8 kg (30cm x 20cm x 15cm)", "69.12 GEL", "9.12 GEL"],
             new[] { "lblIdentifier", "lblTracking", "lblSender", "lblReceivedWeight", "lblVolumeWeight", "lblTransportationCost", "lblInsuranceCost" }.Select(host.Text));
 
@@ -66,13 +51,13 @@ public class DashboardTests
     public void TrackingShowsTheRouteHistoryNewestFirst()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
         host.Tap("lblTrackingCode#2");
-        Assert.Equal("TrackingMapPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("TrackingMapPage", host.Page());
         Assert.Equal(["Arrived in the Service Center", "Arrived in Georgia, is being custom cleared", "Shipped from warehouse", "Arrived in the U.S. warehouse"],
-            texts(host, "lblstatus"));
-        Assert.Equal(new DateTime(2026, 12, 11, 12, 0, 0).ToString(), texts(host, "lblStatusDate")[0]);
+            host.Texts("lblstatus"));
+        Assert.Equal(new DateTime(2026, 12, 11, 12, 0, 0).ToString(), host.Texts("lblStatusDate")[0]);
     }
 
     [Fact]
@@ -80,38 +65,35 @@ public class DashboardTests
     {
         using var server = Phone.StartServer();
         var host = Phone.LogIn(Phone.Nino, Phone.NinoPassword);
-        Assert.Equal("PopMarketing", host.CurrentPage.GetType().Name);
+        Assert.Equal("PopMarketing", host.Page());
 
         host.Tap("btnDisagree");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        Assert.False(nino(server).marketingConsent);
-        Assert.False(nino(server).requestMarketingConfirmation);
+        Assert.False(server.Customer().marketingConsent);
+        Assert.False(server.Customer().requestMarketingConfirmation);
 
         host.Tap("imgBack");
         host.Tap("btnParcelDetails#1");
         host.Back();
-        Assert.Equal("ParcelsPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("ParcelsPage", host.Page());
     }
 
     [Fact]
     public void PayingWithPointsPaysTheDebtAndRefusesWhenTheyDontCoverIt()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
-        host.Tap("btnPayPoints");
-        host.Tap("btnConfirm");
-        Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        Assert.Equal((0, 30), (nino(server).debt, nino(server).points));
-        host.Tap("imgBack");
+        host.ConfirmOn("btnPayPoints");
+        Assert.Equal((0, 30), (server.Customer().debt, server.Customer().points));
         Assert.Equal(["0.00", "30", "1.5"], new[] { "lblDebt", "lblPoints", "lblPointsAmount" }.Select(host.Text));
 
-        lock (server.State) nino(server).debt = 500;   // a new charge the 30 points (1.50) don't cover
+        lock (server.State) server.Customer().debt = 500;   // a new charge the 30 points (1.50) don't cover
         host.Tap("btnPayPoints");
         host.Tap("btnConfirm");
         Assert.Equal("Internal error", host.Text("lblMessage"));
-        Assert.Equal((500, 30), (nino(server).debt, nino(server).points));
+        Assert.Equal((500, 30), (server.Customer().debt, server.Customer().points));
         host.Tap("imgBack");   // the error alert ends the session (UtilitiesLocal's …AndLogutSession)
-        Assert.Equal("LogInPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("LogInPage", host.Page());
     }
 }

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Selridex.MobileApp.Host;
 
 namespace Selridex.MobileApp.Tests;
@@ -9,21 +8,21 @@ public class HistoryAndStorageTests
     public void HistoryPagesThroughReceivedParcelsFiveAtATime()
     {
         using var server = Phone.StartServer();
-        var newestFirst = server.State.customers.Single(c => c.email == Phone.Nino).receivedParcels
+        var newestFirst = server.Customer().receivedParcels
             .OrderByDescending(p => p.LastRoute().RouteDate.Value).Select(p => p.trackingCode).ToList();
-        var host = Phone.Dashboard();
+        var host = Phone.Dashboard(server);
         host.Tap("btnHistory");
-        Assert.Equal(newestFirst.Take(5), Codes(host));
+        Assert.Equal(newestFirst.Take(5), host.Texts("lblTrackingCode"));
 
         LoadMore(host);
-        Assert.Equal(newestFirst.Take(10), Codes(host));
+        Assert.Equal(newestFirst.Take(10), host.Texts("lblTrackingCode"));
         LoadMore(host);
-        Assert.Equal(newestFirst, Codes(host));
+        Assert.Equal(newestFirst, host.Texts("lblTrackingCode"));
         Assert.Equal(12, newestFirst.Count);
         Assert.Null(host.Screen().Find("pnlLoadMore"));
 
         host.Refresh();
-        Assert.Equal(newestFirst.Take(5), Codes(host));
+        Assert.Equal(newestFirst.Take(5), host.Texts("lblTrackingCode"));
         Assert.NotNull(host.Screen().Find("pnlLoadMore"));
     }
 
@@ -32,8 +31,8 @@ public class HistoryAndStorageTests
     {
         using var server = Phone.StartServer();
         lock (server.State) server.State.storageAddresses["Spain"] = server.State.storageAddresses["Spain"] with { zip = "hide" };
-        var nino = server.State.customers.Single(c => c.email == Phone.Nino);
-        var host = Phone.Dashboard();
+        var nino = server.Customer();
+        var host = Phone.Dashboard(server);
         host.Menu();
         host.Tap("lblStorages");
         var storages = host.OnUi(() => ((Picker)host.Screen().Find("lkpStorage").Element).Items.ToList());
@@ -50,20 +49,10 @@ public class HistoryAndStorageTests
         Assert.Equal($"\"Ref {nino.identifier}\"", host.Text("lblAddress2"));
     }
 
-    static List<string> Codes(PhoneHost host) =>
-        host.Screen().Items.Where(i => i.Name == "lblTrackingCode").Select(i => i.Text.Replace(" [tap]", "")).ToList();
-
     /// <summary>Taps load more, then waits out the page's one-second guard (its icon shows again).</summary>
     static void LoadMore(PhoneHost host)
     {
         host.Tap("pnlLoadMore");
-        Until(host, () => host.Screen().Find("imgLoadMore") != null || host.Screen().Find("pnlLoadMore") == null);
-    }
-
-    static void Until(PhoneHost host, Func<bool> done)
-    {
-        for (var clock = Stopwatch.StartNew(); !done() && clock.Elapsed < TimeSpan.FromSeconds(30); host.WaitIdle())
-            Thread.Sleep(100);
-        Assert.True(done());
+        Phone.Until(host, () => host.Screen().Find("imgLoadMore") != null || host.Screen().Find("pnlLoadMore") == null);
     }
 }

@@ -9,14 +9,14 @@ public class LanguageTests
     {
         string deviceDir = Phone.NewDeviceDir();
         var host = PhoneHost.Start(deviceDir);
-        Assert.Equal("LanguagesPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("LanguagesPage", host.Page());
 
         host.Tap("lblEN");
-        Assert.Equal("LogInPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("LogInPage", host.Page());
         Assert.Equal("Log in", host.Text("btnLogIn"));
 
         host = PhoneHost.Start(deviceDir);
-        Assert.Equal("LogInPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("LogInPage", host.Page());
         Assert.Equal("Log in", host.Text("btnLogIn"));
 
         host.Menu();

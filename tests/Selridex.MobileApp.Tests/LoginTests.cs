@@ -5,21 +5,19 @@ namespace Selridex.MobileApp.Tests;
 
 public class LoginTests
 {
-    static string page(PhoneHost host) => host.CurrentPage.GetType().Name;
-
     [Fact]
     public void WrongPasswordIsRefusedAndTheRightOneOpensTheDashboard()
     {
         using var server = Phone.StartServer();
         var host = Phone.StartInEnglish();
         host.Tap("btnLogIn");
-        Assert.Equal("LogInPage", page(host));
+        Assert.Equal("LogInPage", host.Page());
         Assert.Empty(server.State.sessions);
 
         host.Type("txtEmail", Phone.Nino);
         host.Type("txtPassword", "wrong12");
         host.Tap("btnLogIn");
-        Assert.Equal("PopAlert", page(host));
+        Assert.Equal("PopAlert", host.Page());
         Assert.Equal("Access denied", host.Text("lblMessage"));
         host.Tap("imgBack");
         Assert.Equal("", host.OnUi(() => ((Entry)host.Screen().Find("txtPassword").Element).Text));
@@ -27,10 +25,10 @@ public class LoginTests
         host.Type("txtPassword", Phone.NinoPassword);
         host.Tap("btnLogIn");
         Phone.Until(host, () => host.Popup != null).Tap("imgBack");
-        Assert.Equal("ParcelsPage", page(host));
+        Assert.Equal("ParcelsPage", host.Page());
         Assert.Equal("25", host.Text("lblBalance"));
         host.Menu();
-        var nino = server.State.customers.Single(c => c.email == Phone.Nino);
+        var nino = server.Customer();
         Assert.Equal(nino.firstName + " " + nino.lastName, host.Text("lblUserName"));
         Assert.Single(server.State.loginLog);
     }
@@ -42,16 +40,16 @@ public class LoginTests
         string deviceDir = Phone.NewDeviceDir();
         Phone.LogIn(Phone.Giorgi, Phone.GiorgiPassword, deviceDir);
 
-        var host = Phone.Until(PhoneHost.Start(deviceDir), () => PhoneHost.Current.CurrentPage.GetType().Name != "LogInPage");
-        Assert.Equal("ParcelsPage", page(host));
+        var host = Phone.Until(PhoneHost.Start(deviceDir), () => PhoneHost.Current.Page() != "LogInPage");
+        Assert.Equal("ParcelsPage", host.Page());
 
         host.Menu();
         host.Tap("lblLogOut");
-        Assert.Equal("LogInPage", page(host));
+        Assert.Equal("LogInPage", host.Page());
         Assert.Equal(Phone.Giorgi, host.OnUi(() => ((Entry)host.Screen().Find("txtEmail").Element).Text));
 
         host = PhoneHost.Start(deviceDir);
-        Assert.Equal("LogInPage", page(host));
+        Assert.Equal("LogInPage", host.Page());
         Assert.Equal("", UserSettings.userPassword);
     }
 
@@ -60,13 +58,13 @@ public class LoginTests
     {
         using var server = Phone.StartServer();
         var host = Phone.LogIn(Phone.Company, Phone.CompanyPassword);
-        Assert.Equal("PopRules", page(host));
+        Assert.Equal("PopRules", host.Page());
         Assert.Empty(server.State.loginLog);
 
         host.Tap("btnAgree");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
         host.Tap("imgBack");
-        Assert.Equal(1, server.State.customers.Single(c => c.email == Phone.Company).rulesConfirmed);
+        Assert.Equal(1, server.Customer(Phone.Company).rulesConfirmed);
         Assert.Single(server.State.loginLog);
     }
 }

@@ -23,7 +23,7 @@ public class OfficeTests
     public void OfficesListRefreshCityFilterAndLanguage()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard();
+        var host = Phone.Dashboard(server);
         host.Tap("btnOffices");
         Assert.Equal(["Selridex Vake", "Selridex Gldani", "Selridex Kutaisi", "Selridex Batumi"], shownOffices(host));
 
@@ -66,12 +66,11 @@ public class OfficeTests
     public void OfficeMapShowsTheOfficeWithItsPinAndRegion()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard();
+        var host = Phone.Dashboard(server);
         host.Tap("lblOfficeExtended#5");   // a parcel card at office 0160
         checkMap(host, server, "Selridex Gldani", "0160");
 
         host.Back();
-        host.Tap("imgBack");   // the dashboard asks the marketing question again
         host.Tap("btnOffices");
         host.Tap("lstOffices#4");
         checkMap(host, server, "Selridex Batumi", "6000");

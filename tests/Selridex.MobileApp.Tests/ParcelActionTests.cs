@@ -7,15 +7,7 @@ namespace Selridex.MobileApp.Tests;
 /// <summary>The parcel actions (declare, delete, insure, courier delivery, a missing zip) against the server.</summary>
 public class ParcelActionTests
 {
-    static Customer customer(StubServer server, string email = Phone.Nino) => server.State.customers.Single(c => c.email == email);
-    static Parcel parcel(StubServer server, string code) => customer(server).parcels.SingleOrDefault(p => p.trackingCode == code);
-
-    /// <summary>Signs in without the rules and marketing questions and waits for the dashboard.</summary>
-    static PhoneHost dashboard(StubServer server, string email = Phone.Nino, string password = Phone.NinoPassword)
-    {
-        (customer(server, email).rulesConfirmed, customer(server, email).requestMarketingConfirmation) = (1, false);
-        return Phone.LogIn(email, password);
-    }
+    static Parcel parcel(StubServer server, string code) => server.Customer().parcels.SingleOrDefault(p => p.trackingCode == code);
 
     /// <summary>The tab menu's declare button (the cards' ones come first).</summary>
     static void openNewDeclaration(PhoneHost host) => host.Tap(host.Screen().Items.Last(i => i.Name == "btnDeclare").Key);
@@ -28,7 +20,7 @@ public class ParcelActionTests
     public void DeclaringANewParcelWithTwoProductsShowsItPredeclared()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
         openNewDeclaration(host);
         host.Type("txtTrackingCode", " new-track-1 ");
@@ -48,14 +40,14 @@ public class ParcelActionTests
         Assert.Equal(("amazon.com", 840, 50), (declared.link, declared.currency, declared.LastRoute().RouteTypeID));
         Assert.Equal([(5, 1250), (2, 4000)], declared.products.Select(p => ((int)p.categoryId, p.price)));
         host.Tap("imgBack");
-        Assert.Contains(host.Screen().Items, i => i.Name == "lblTrackingCode" && i.Text.StartsWith("NEW-TRACK-1"));
+        Assert.Contains("NEW-TRACK-1", host.Texts("lblTrackingCode"));
     }
 
     [Fact]
     public void AMissingZipIsAskedForAndSavedWithTheDeclaration()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server, Phone.Company, Phone.CompanyPassword);
+        var host = Phone.Dashboard(server, Phone.Company, Phone.CompanyPassword);
 
         openNewDeclaration(host);
         Assert.Equal("45 Tsereteli Ave, office 12", host.Text("lblCustAddress"));
@@ -69,8 +61,8 @@ public class ParcelActionTests
         host.Tap("btnDeclare");
 
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        Assert.Equal("0160", customer(server, Phone.Company).addresses.Single(a => a.is_main == "1").zip);
-        Assert.Equal("ebay.com", customer(server, Phone.Company).parcels.Single(p => p.trackingCode == "KT-0001").link);
+        Assert.Equal("0160", server.Customer(Phone.Company).addresses.Single(a => a.is_main == "1").zip);
+        Assert.Equal("ebay.com", server.Customer(Phone.Company).parcels.Single(p => p.trackingCode == "KT-0001").link);
         host.Tap("imgBack");
         Assert.StartsWith("KT-0001", host.Text("lblTrackingCode#2"));
     }
@@ -79,7 +71,7 @@ public class ParcelActionTests
     public void AnArrivedParcelIsDeclaredFromItsCardInItsStoragesCurrency()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
         host.Tap("btnDeclare#2");
         Assert.Equal("GB4471002911UK", host.Text("lblTrackingCode"));
@@ -103,30 +95,24 @@ public class ParcelActionTests
     public void DeletingAPredeclaredParcelRemovesIt()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
-        host.Tap("btnDelete");
-        host.Tap("btnConfirm");
+        host.ConfirmOn("btnDelete");
 
-        Assert.Equal("Operation successfull", host.Text("lblMessage"));
         Assert.Null(parcel(server, "TBA304918277000"));
-        host.Tap("imgBack");
-        Assert.DoesNotContain(host.Screen().Items, i => i.Name == "lblTrackingCode" && i.Text.StartsWith("TBA304918277000"));
+        Assert.DoesNotContain("TBA304918277000", host.Texts("lblTrackingCode"));
     }
 
     [Fact]
     public void InsuringAddsThePremiumAndTheDeclarationOpensReadOnly()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
-        host.Tap("btnInsurance");
-        host.Tap("btnConfirm");
+        host.ConfirmOn("btnInsurance");
 
-        Assert.Equal("Operation successfull", host.Text("lblMessage"));
         var insured = parcel(server, "9400111899223344556677");   // 97.00 USD × 2.70 × 5% = 13.10 GEL
         Assert.Equal((1, 5846, 4536), (insured.insured, insured.transportationPrice, insured.onlyTransportationPrice));
-        host.Tap("imgBack");
         Assert.Equal(("Insured", "58.46"), (host.Text("lblInsure"), host.Text("lblPrice#13")));
 
         host.Tap("btnDeclare#6");
@@ -139,11 +125,11 @@ public class ParcelActionTests
     public void CourierDeliveryTakesTwoLightParcelsAndRefusesAHeavyOne()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
+        var host = Phone.Dashboard(server);
 
         host.Tap("btnCourier#3");
         Assert.Equal(["TBA303377120000", "1Z84A7W90311455002", "9400111899200011122233", "TBA303377155000"],
-            host.Screen().Items.Where(i => i.Name == "lblTracking").Select(i => i.Text));
+            host.Texts("lblTracking"));
         host.Tap("imgCheck#2");
         Assert.Equal("Total weight exceeds 10 kg", host.Text("lblMessage"));
         host.Tap("imgBack");
@@ -153,18 +139,18 @@ public class ParcelActionTests
         host.Tap("btnDelivery");
 
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        Assert.Equal(["TBA303377120000", "TBA303377155000"], customer(server).parcels.Where(p => p.homeDelivery == 1 && p.raceId == 501).Select(p => p.trackingCode).Order());
+        Assert.Equal(["TBA303377120000", "TBA303377155000"], server.Customer().parcels.Where(p => p.homeDelivery == 1 && p.raceId == 501).Select(p => p.trackingCode).Order());
         Assert.Equal(1100, parcel(server, "TBA303377120000").deliveryInvoices.Single().price);   // 5.00 + 6 kg × 1.00
         host.Tap("imgBack");
-        Assert.IsType<Views.nsParcel.Dashboard.ParcelsPage>(host.CurrentPage);
+        Assert.Equal("ParcelsPage", host.Page());
     }
 
     [Fact]
     public void AFormWithoutTrackingCodeCurrencyOrValidPriceIsNotSent()
     {
         using var server = Phone.StartServer();
-        var host = dashboard(server);
-        int count = customer(server).parcels.Count;
+        var host = Phone.Dashboard(server);
+        int count = server.Customer().parcels.Count;
 
         openNewDeclaration(host);
         host.Tap("pnlSender");
@@ -173,9 +159,9 @@ public class ParcelActionTests
         host.Type("txtPrice", "12.345");
         host.Tap("btnDeclare");
 
-        Assert.IsType<Views.nsDeclaration.ParcelDeclarePage>(host.CurrentPage);
+        Assert.Equal("ParcelDeclarePage", host.Page());
         Assert.True(isRed(host, "txtTrackingCode") && isRed(host, "lkpCurrency") && isRed(host, "txtPrice"));
         Assert.False(isRed(host, "txtSender"));
-        Assert.Equal(count, customer(server).parcels.Count);
+        Assert.Equal(count, server.Customer().parcels.Count);
     }
 }

@@ -1,6 +1,4 @@
 using Selridex.MobileApp.Helpers;
-using Selridex.MobileApp.Host;
-using Selridex.Server;
 
 namespace Selridex.MobileApp.Tests;
 
@@ -9,13 +7,11 @@ public class PaymentTests
 {
     static readonly Color red = Color.FromArgb("#E53935");
 
-    static Customer customer(StubServer server, string email) { lock (server.State) return server.State.customers.Single(c => c.email == email); }
-
     [Fact]
     public void SavedCardsAreListedAndOneIsDeleted()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
+        var host = Phone.Dashboard(server);
         host.Menu();
         host.Tap("lblPaymentMethods");
         Assert.Equal("Visa", host.Text("lblProvider#1"));
@@ -23,24 +19,21 @@ public class PaymentTests
         Assert.Equal("MasterCard", host.Text("lblProvider#2"));
         Assert.Equal("06/25", host.Text("lblExpired"));
 
-        host.Tap("imgDelete#2");
-        host.Tap("btnConfirm");
-        Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        host.Tap("imgBack");
-        Assert.Equal("PaymentMethodsPage", host.CurrentPage.GetType().Name);
+        host.ConfirmOn("imgDelete#2");
+        Assert.Equal("PaymentMethodsPage", host.Page());
         Assert.Equal("Visa", host.Text("lblProvider"));
         Assert.Null(host.Screen().Find("lblExpired"));
-        lock (server.State) Assert.Equal("4421", customer(server, Phone.Nino).cards.Single().cardMaskedPan[^4..]);
+        lock (server.State) Assert.Equal("4421", server.Customer().cards.Single().cardMaskedPan[^4..]);
     }
 
     [Fact]
     public void TopUpWithASavedCardGivesTheBankAddressAndAFailedAnswerPaysNothing()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
+        var host = Phone.Dashboard(server);
         host.Tap("btnFillBalance");
         host.Tap("btnPay");   // no amount, no card
-        Assert.Equal("PaymentChoicePage", host.CurrentPage.GetType().Name);
+        Assert.Equal("PaymentChoicePage", host.Page());
         Assert.Equal(red, host.OnUi(() => ((cEntry)host.Screen().Find("txtAmount").Element).BorderColor));
         Assert.Equal(red, host.OnUi(() => ((Frame)host.Screen().Find("lblProvider#1").Element.Parent.Parent.Parent).BorderColor));
 
@@ -49,10 +42,10 @@ public class PaymentTests
         host.Tap("btnPay");
         string url = host.Text("WebBrowser");
         Assert.StartsWith("https://mpi.gc.ge/page1?lang_code=en&", url);
-        Assert.Contains("&o.identifier=SX100001&o.amount=1250&o.type=3&o.chid=" + customer(server, Phone.Nino).cards[0].bankCardId, url);
+        Assert.Contains("&o.identifier=SX100001&o.amount=1250&o.type=3&o.chid=" + server.Customer().cards[0].bankCardId, url);
 
         host.Nav("WebBrowser", "https://portal.example");
-        Assert.Equal("PaymentChoicePage", host.CurrentPage.GetType().Name);
+        Assert.Equal("PaymentChoicePage", host.Page());
         Assert.Null(host.Popup);
     }
 
@@ -60,18 +53,18 @@ public class PaymentTests
     public void TheBanksSuccessAnswerShowsTheAlertAndReloadsTheDashboard()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(server, Phone.Giorgi, Phone.GiorgiPassword);
         host.Tap("btnFillBalance");
         host.Type("txtAmount", "12.50");
         host.Tap("pnlBog");
         host.Tap("btnPay");
         Assert.Contains("&o.identifier=SX100002&o.amount=1250&o.type=1", host.Text("WebBrowser"));
 
-        lock (server.State) customer(server, Phone.Giorgi).balance += 1250;   // the bank's own notice to the service
+        lock (server.State) server.Customer(Phone.Giorgi).balance += 1250;   // the bank's own notice to the service
         host.Nav("WebBrowser", "https://portal.example?module=contacts");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
         host.Tap("imgBack");
-        Assert.Equal("ParcelsPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("ParcelsPage", host.Page());
         Assert.Equal("12.5", host.Text("lblBalance"));
     }
 }

@@ -36,12 +36,12 @@ static class Phone
         host.Type("txtEmail", email);
         host.Type("txtPassword", password);
         host.Tap("btnLogIn");
-        return Until(host, () => host.Popup != null || host.CurrentPage.GetType().Name != "LogInPage");
+        return Until(host, () => host.Popup != null || host.Page() != "LogInPage");
     }
 
     /// <summary>
-    /// Waits for what the login brings: the host sees no UI work and no request while the app
-    /// reads a reply on another thread.
+    /// Waits until done holds (30 s at the most): the host sees no UI work and no request while the
+    /// app reads a reply on another thread or waits out a delay of its own.
     /// </summary>
     public static PhoneHost Until(PhoneHost host, Func<bool> done)
     {
@@ -51,14 +51,34 @@ static class Phone
         return host;
     }
 
-    /// <summary>Signs in as the main customer and answers the marketing question, landing on the dashboard.</summary>
-    public static PhoneHost Dashboard(string email = Nino, string password = NinoPassword)
+    /// <summary>Signs in (as the main customer unless told) without the rules and marketing questions, landing on the dashboard.</summary>
+    public static PhoneHost Dashboard(StubServer server, string email = Nino, string password = NinoPassword)
     {
-        var host = LogIn(email, password);
-        while (host.Popup != null)
-            host.Tap("imgBack");
-        return host;
+        (server.Customer(email).rulesConfirmed, server.Customer(email).requestMarketingConfirmation) = (1, false);
+        return LogIn(email, password);
     }
 
+    /// <summary>The server's customer with this e-mail.</summary>
+    public static Customer Customer(this StubServer server, string email = Nino)
+    {
+        lock (server.State) return server.State.customers.Single(c => c.email == email);
+    }
+
+    /// <summary>Taps name, confirms, and closes the success alert.</summary>
+    public static void ConfirmOn(this PhoneHost host, string name)
+    {
+        host.Tap(name);
+        host.Tap("btnConfirm");
+        Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        host.Tap("imgBack");
+    }
+
+    /// <summary>The class name of the page or popup shown.</summary>
+    public static string Page(this PhoneHost host) => host.CurrentPage.GetType().Name;
+
     public static string Text(this PhoneHost host, string name) => host.Screen().Find(name)?.Text;
+
+    /// <summary>The texts of every control with this name, in screen order, without the tap mark.</summary>
+    public static List<string> Texts(this PhoneHost host, string name) =>
+        host.Screen().Items.Where(i => i.Name == name).Select(i => i.Text.Replace(" [tap]", "")).ToList();
 }

@@ -31,7 +31,7 @@ public class RegistrationTests
         host.Tap("lblRegister");
         Assert.Equal("Legal entity | [Physical person]", host.Text("lkpCustomerType"));
         host.Tap("btnNext");   // an empty form stays
-        Assert.Equal("RegisterCustomer1Page", host.CurrentPage.GetType().Name);
+        Assert.Equal("RegisterCustomer1Page", host.Page());
         host.Type("txtFirstNameEn", "Levan");
         host.Type("txtLastNameEn", "Gelashvili");
         host.Type("txtFirstName", "ლევან");
@@ -51,11 +51,11 @@ public class RegistrationTests
         host.Tap("btnRegister");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
         host.Tap("imgBack");
-        Assert.Equal("LogInPage", host.CurrentPage.GetType().Name);
+        Assert.Equal("LogInPage", host.Page());
 
         lock (server.State)
         {
-            var levan = server.State.customers.Single(c => c.email == "levan.gelashvili@example.com");
+            var levan = server.Customer("levan.gelashvili@example.com");
             Assert.Equal((0, "01024051234", "ლევან", "Gelashvili", Hash("levan77")), (levan.isLegal, levan.personalNo, levan.firstName, levan.lastNameEn, levan.passwordHash));
             Assert.Equal(new DateTime(1990, 5, 17), levan.birthDate.Value);
             var address = levan.addresses.Single();
@@ -65,7 +65,7 @@ public class RegistrationTests
         host.Type("txtEmail", "levan.gelashvili@example.com");
         host.Type("txtPassword", "levan77");
         host.Tap("btnLogIn");
-        Assert.Equal("PopRules", host.CurrentPage.GetType().Name);
+        Assert.Equal("PopRules", host.Page());
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public class RegistrationTests
         host.Tap("btnRegister");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
         host.Tap("imgBack");
-        lock (server.State) Assert.Equal(Hash("fresh2026"), server.State.customers.Single(c => c.email == Phone.Nino).passwordHash);
+        lock (server.State) Assert.Equal(Hash("fresh2026"), server.Customer().passwordHash);
 
         host.Type("txtEmail", Phone.Nino);
         host.Type("txtPassword", "fresh2026");
@@ -95,6 +95,6 @@ public class RegistrationTests
         SendCodeAndFill(host, server, Phone.Giorgi, "other777", "0000000");
         host.Tap("btnRegister");
         Assert.Equal("Vrong verification code", host.Text("lblMessage"));
-        lock (server.State) Assert.Equal(Hash(Phone.GiorgiPassword), server.State.customers.Single(c => c.email == Phone.Giorgi).passwordHash);
+        lock (server.State) Assert.Equal(Hash(Phone.GiorgiPassword), server.Customer(Phone.Giorgi).passwordHash);
     }
 }

@@ -1,12 +1,8 @@
-using Selridex.MobileApp.Host;
-
 namespace Selridex.MobileApp.Tests;
 
 /// <summary>The help pages, the side menu (mail, account deletion), the tab menu and the header.</summary>
 public class SideMenuTests
 {
-    static string page(PhoneHost host) => host.CurrentPage.GetType().Name;
-
     [Fact]
     public void HelpPagesGetTheirAddressInTheCurrentLanguageAndTheMailIsAskedFor()
     {
@@ -15,7 +11,7 @@ public class SideMenuTests
         host.Tap("lblRules");
         Assert.Equal("https://app.example/?module=terms&language=en", host.Text("webView"));
         host.Tap("btnMenu");
-        Assert.Equal("LogInPage", page(host));
+        Assert.Equal("LogInPage", host.Page());
 
         host.Menu();
         host.Tap("lblKa");
@@ -32,18 +28,18 @@ public class SideMenuTests
     public void TabMenuSwitchesPagesAndTheHeaderOpensTheSideMenu()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(server, Phone.Giorgi, Phone.GiorgiPassword);
         host.Tap("btnHistory");
-        Assert.Equal("ParcelHistoryPage", page(host));
+        Assert.Equal("ParcelHistoryPage", host.Page());
         host.Tap("btnOffices");
-        Assert.Equal("OfficesPage", page(host));
+        Assert.Equal("OfficesPage", host.Page());
         host.Tap("btnAddresses");
-        Assert.Equal("CustomerAddressesPage", page(host));
+        Assert.Equal("CustomerAddressesPage", host.Page());
         host.Tap("btnDeclare");
-        Assert.Equal("ParcelDeclarePage", page(host));
+        Assert.Equal("ParcelDeclarePage", host.Page());
         host.Back();
         host.Tap("btnDashboard");
-        Assert.Equal("ParcelsPage", page(host));
+        Assert.Equal("ParcelsPage", host.Page());
         host.Tap("btnMenu");
         Assert.True(host.OnUi(() => host.Shell.FlyoutIsPresented));
     }
@@ -52,14 +48,14 @@ public class SideMenuTests
     public void DeletionIsRefusedForACustomerWithParcels()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Nino, Phone.NinoPassword);
-        lock (server.State) server.State.customers.Single(c => c.email == Phone.Nino).debt = 0;   // paid meanwhile: the app must refresh
+        var host = Phone.Dashboard(server);
+        lock (server.State) server.Customer().debt = 0;   // paid meanwhile: the app must refresh
         host.Menu();
         host.Tap("lblDeleteAccount");
         host.Tap("btnConfirm");
         Assert.Equal("Operation failed: user has active parcels", host.Text("lblMessage"));
         host.Tap("imgBack");
-        Assert.Equal("LogInPage", page(host));
+        Assert.Equal("LogInPage", host.Page());
         lock (server.State) Assert.Contains(server.State.customers, c => c.email == Phone.Nino);
     }
 
@@ -67,13 +63,10 @@ public class SideMenuTests
     public void DeletionDoneStartsOverAndTheCredentialsNoLongerLogIn()
     {
         using var server = Phone.StartServer();
-        var host = Phone.Dashboard(Phone.Giorgi, Phone.GiorgiPassword);
+        var host = Phone.Dashboard(server, Phone.Giorgi, Phone.GiorgiPassword);
         host.Menu();
-        host.Tap("lblDeleteAccount");
-        host.Tap("btnConfirm");
-        Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        host.Tap("imgBack");
-        Assert.Equal("LogInPage", page(host));
+        host.ConfirmOn("lblDeleteAccount");
+        Assert.Equal("LogInPage", host.Page());
         lock (server.State) Assert.DoesNotContain(server.State.customers, c => c.email == Phone.Giorgi);
 
         host.Type("txtPassword", Phone.GiorgiPassword);
