@@ -7,7 +7,6 @@ using System.Reflection;
 using Microsoft.Extensions.DependencyInjection;
 using Mopups.Services;
 using Selridex.Device;
-using Switch = Microsoft.Maui.Controls.Switch;
 
 namespace Selridex.MobileApp.Host;
 
@@ -76,7 +75,7 @@ public sealed partial class PhoneHost
     public Shell Shell => Window?.Page as Shell;
     /// <summary>The popup on top (Mopups), or null.</summary>
     public Page Popup => OnUi(() => MopupService.Instance.PopupStack.LastOrDefault());
-    /// <summary>What the user looks at: the top popup, else the top pushed (or modal) page, else the shell's current page.</summary>
+    /// <summary>What the user looks at: the top popup, else the top pushed page, else the shell's current page.</summary>
     public Page CurrentPage => OnUi(() => (Page)MopupService.Instance.PopupStack.LastOrDefault() ?? Host.Screen.TopPage(Window));
     public IReadOnlyList<string> Errors { get { lock (messages) return errors.ToList(); } }
 
@@ -137,14 +136,13 @@ public sealed partial class PhoneHost
         {
             case Entry entry: entry.SendCompleted(); break;
             case Editor editor: editor.SendCompleted(); break;
-            case SearchBar bar: ((ISearchBarController)bar).OnSearchButtonPressed(); break;
         }
     });
 
-    /// <summary>Picker: selects the item whose display text is value; DatePicker/TimePicker: parses value.</summary>
+    /// <summary>Picker: selects the item whose display text is value; DatePicker: parses value.</summary>
     public void Pick(string name, string value) => Act(name, item =>
     {
-        var e = Find<VisualElement>(item.Element, v => v is Picker or DatePicker or TimePicker) ?? throw new HostException(name + " is not a picker");
+        var e = Find<VisualElement>(item.Element, v => v is Picker or DatePicker) ?? throw new HostException(name + " is not a picker");
         if (!e.IsEnabled || e.InputTransparent) throw new HostException(name + " is disabled");
         switch (e)
         {
@@ -157,10 +155,6 @@ public sealed partial class PhoneHost
             case DatePicker d:
                 if (!DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var date)) throw new HostException("not a date: " + value);
                 d.Date = date.Date;
-                break;
-            case TimePicker t:
-                if (!TimeSpan.TryParse(value, CultureInfo.InvariantCulture, out var time)) throw new HostException("not a time: " + value);
-                t.Time = time;
                 break;
         }
     });
@@ -188,7 +182,6 @@ public sealed partial class PhoneHost
         {
             if (MopupService.Instance.PopupStack.Count > 0) throw new HostException("a popup covers the screen; the side menu cannot be opened");
             if (Shell is { } shell) shell.FlyoutIsPresented = true;
-            else if (Window?.Page is FlyoutPage fp) fp.IsPresented = true;
             else throw new HostException("no side menu");
         });
         WaitIdle();
@@ -229,11 +222,8 @@ public sealed partial class PhoneHost
             throw new HostException(name + " is disabled");
         switch (target)
         {
-            case IButtonController button when target is Button or ImageButton:
+            case IButtonController button when target is Button:
                 button.SendPressed(); button.SendReleased(); button.SendClicked(); break;
-            case CheckBox box: box.IsChecked = !box.IsChecked; break;
-            case Switch sw: sw.IsToggled = !sw.IsToggled; break;
-            case RadioButton radio: radio.IsChecked = true; break;
             default:
                 var sender = target as View ?? (target.Parent?.Parent as View);   // a Span's taps come from its Label
                 foreach (var tap in ((IGestureRecognizers)target).GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
@@ -246,20 +236,13 @@ public sealed partial class PhoneHost
         ?? throw new MissingMethodException("TapGestureRecognizer.SendTapped");
 
     static bool HasTap(Element e) => e is IGestureRecognizers g && g.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
-    static bool Tappable(Element e) => e is Button or ImageButton or CheckBox or Switch or RadioButton || HasTap(e);
+    static bool Tappable(Element e) => e is Button || HasTap(e);
 
     static void TapListItem(ScreenItem item)
     {
-        switch (item.List)
-        {
-            case ListView lv:
-                if (!lv.IsEnabled) throw new HostException(item.Key + " is disabled");
-                lv.NotifyRowTapped(item.ListIndex, ((ITemplatedItemsView<Cell>)lv).TemplatedItems[item.ListIndex]);
-                break;
-            case CollectionView cv:
-                cv.SelectedItem = item.ListItem;
-                break;
-        }
+        var lv = (ListView)item.List;
+        if (!lv.IsEnabled) throw new HostException(item.Key + " is disabled");
+        lv.NotifyRowTapped(item.ListIndex, ((ITemplatedItemsView<Cell>)lv).TemplatedItems[item.ListIndex]);
     }
 
     internal static IEnumerable<Element> Descendants(Element e)

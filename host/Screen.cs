@@ -62,14 +62,12 @@ public sealed class Screen
             Border b => [b.Content],
             ContentView c => [c.Content],
             Layout l => l.Children.OfType<Element>(),
-            ListView or CollectionView => [],
+            ListView => [],
             IVisualTreeElement v => v.GetVisualChildren().OfType<Element>(),
             _ => [],
         };
         return children.Where(c => c != null);
     }
-
-    static readonly Dictionary<CollectionView, Dictionary<object, View>> collectionViews = new();
 
     internal static Screen Read(Window window, Page popup)
     {
@@ -104,12 +102,11 @@ public sealed class Screen
         return screen;
     }
 
-    /// <summary>Top modal page, else top pushed page, else the shell's (or window's) current page.</summary>
+    /// <summary>Top pushed page, else the shell's (or window's) current page.</summary>
     internal static Page TopPage(Window window)
     {
         Page root = window?.Page;
         if (root == null) return null;
-        if (root.Navigation.ModalStack.LastOrDefault() is Page modal) return Current(modal);
         if (root is Shell shell)
         {
             var section = shell.CurrentItem?.CurrentItem;
@@ -123,8 +120,6 @@ public sealed class Screen
     static Page Current(Page page) => page switch
     {
         NavigationPage nav => nav.CurrentPage,
-        FlyoutPage fp => Current(fp.IsPresented ? fp.Flyout : fp.Detail),
-        TabbedPage tp => tp.CurrentPage,
         _ => page,
     };
 
@@ -168,35 +163,12 @@ public sealed class Screen
                     screen.Items.Add(new ScreenItem { Name = name, Element = e, Kind = e.GetType().Name, Text = text, Depth = depth });
                 if (!IsMaui(e.GetType())) depth++;   // the app's own partials indent what they hold
             }
-            switch (e)
-            {
-                case ListView lv: WalkList(lv, depth); return;
-                case CollectionView cv: WalkList(cv, depth); return;
-            }
+            if (e is ListView lv) { WalkList(lv, depth); return; }
             foreach (var child in Children(e)) Walk(child, depth);
         }
 
         void WalkList(ItemsView<Cell> lv, int depth) => WalkItems(lv, depth, ((ITemplatedItemsView<Cell>)lv).TemplatedItems.Count,
             i => { var cell = ((ITemplatedItemsView<Cell>)lv).TemplatedItems[i]; return (cell.BindingContext, cell); });
-
-        void WalkList(CollectionView cv, int depth)
-        {
-            var items = cv.ItemsSource?.Cast<object>().ToList() ?? [];
-            if (!collectionViews.TryGetValue(cv, out var cache)) collectionViews[cv] = cache = new(ReferenceEqualityComparer.Instance);
-            WalkItems(cv, depth, items.Count, i =>
-            {
-                var item = items[i];
-                if (item == null || !cache.TryGetValue(item, out var view))
-                {
-                    var template = cv.ItemTemplate is DataTemplateSelector sel ? sel.SelectTemplate(item, cv) : cv.ItemTemplate;
-                    view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
-                    view.BindingContext = item;
-                    view.Parent = cv;
-                    if (item != null) cache[item] = view;
-                }
-                return (item, view);
-            });
-        }
 
         void WalkItems(Element list, int depth, int count, Func<int, (object item, Element view)> get)
         {
@@ -207,7 +179,6 @@ public sealed class Screen
                 var root = view is ViewCell vc ? vc.View : view;
                 var entry = new ScreenItem { Name = listName ?? "LIST", Element = root, Kind = "item", Depth = depth, List = list, ListIndex = i, ListItem = item };
                 screen.Items.Add(entry);
-                if (view is TextCell tc) entry.Text = string.Join(" | ", new[] { tc.Text, tc.Detail }.Where(s => !string.IsNullOrEmpty(s)));
                 if (root == null) continue;
                 if (view != root) Names(view);
                 var texts = new List<string>();
@@ -220,8 +191,8 @@ public sealed class Screen
         static void CollectTexts(Element e, List<string> texts)
         {
             if (e is VisualElement ve && !ve.IsVisible) return;
-            if (e is Label or Button or InputView or Picker or DatePicker or CheckBox && TextOf(e) is { Length: > 0 } t) texts.Add(StripTap(t));
-            if (e is not ListView and not CollectionView)
+            if (e is Label or Button or InputView or Picker or DatePicker && TextOf(e) is { Length: > 0 } t) texts.Add(StripTap(t));
+            if (e is not ListView)
                 foreach (var c in Children(e)) CollectTexts(c, texts);
         }
 
@@ -250,13 +221,9 @@ public sealed class Screen
             Span s => s.Text,
             Label l => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text,
             Button b => b.Text,
-            InputView i => Quote(i.Text) + (string.IsNullOrEmpty(i.Text) && i is Entry or Editor or SearchBar ? Placeholder(i) : "") + (i is Entry { IsPassword: true } ? " (password)" : ""),
+            InputView i => Quote(i.Text) + (string.IsNullOrEmpty(i.Text) && i is Entry or Editor ? Placeholder(i) : "") + (i is Entry { IsPassword: true } ? " (password)" : ""),
             Picker p => PickerText(p),
             DatePicker d => d.Date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) ?? "(no date)",
-            TimePicker t => t.Time?.ToString(),
-            CheckBox c => c.IsChecked ? "[x]" : "[ ]",
-            Switch s => s.IsToggled ? "on" : "off",
-            RadioButton r => (r.IsChecked ? "(o) " : "( ) ") + r.Content,
             ActivityIndicator a => a.IsRunning ? "running" : null,
             RefreshView r => r.IsRefreshing ? "refreshing" : null,
             WebView w => w.Source switch
@@ -267,7 +234,6 @@ public sealed class Screen
                 var s => s.ToString(),
             },
             ListView lv => ((ITemplatedItemsView<Cell>)lv).TemplatedItems.Count + " items",
-            CollectionView cv => (cv.ItemsSource?.Cast<object>().Count() ?? 0) + " items",
             _ when e.GetType().Name == "Map" && e.GetType().GetProperty("Pins") != null => MapText(e),
             _ => null,
         };
