@@ -235,7 +235,7 @@ public sealed partial class PhoneHost
     static readonly MethodInfo sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
         ?? throw new MissingMethodException("TapGestureRecognizer.SendTapped");
 
-    static bool HasTap(Element e) => e is IGestureRecognizers g && g.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
+    internal static bool HasTap(Element e) => e is IGestureRecognizers g && g.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
     static bool Tappable(Element e) => e is Button || HasTap(e);
 
     static void TapListItem(ScreenItem item)

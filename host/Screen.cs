@@ -238,10 +238,9 @@ public sealed class Screen
             _ => null,
         };
         if (e is VisualElement { IsEnabled: false }) text = (text == null ? "" : text + " ") + "(disabled)";
-        return ((text ?? "") + TapMark(e)).TrimStart();
+        return ((text ?? "") + (PhoneHost.HasTap(e) ? " [tap]" : "")).TrimStart();
     }
 
-    static string TapMark(Element e) => e is IGestureRecognizers g && g.GestureRecognizers.OfType<TapGestureRecognizer>().Any() ? " [tap]" : "";
     static string Quote(string s) => "\"" + s + "\"";
     static string Placeholder(InputView i) => string.IsNullOrEmpty(i.Placeholder) ? "" : " placeholder \"" + i.Placeholder + "\"";
     static string Shorten(string s, int max)
