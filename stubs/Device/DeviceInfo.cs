@@ -26,6 +26,5 @@ public sealed class PhoneAppInfo : IAppInfo
     public AppTheme RequestedTheme { get; set; } = AppTheme.Light;
     public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
     public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
-    public int SettingsShown { get; private set; }
-    public void ShowSettingsUI() => SettingsShown++;
+    public void ShowSettingsUI() { }
 }

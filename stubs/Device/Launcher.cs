@@ -1,5 +1,5 @@
 // Stand-in for the phone's Launcher and Browser: nothing is really opened; each request is recorded
-// (in order, in Opened) so the host or a test can see what the app asked the phone to open.
+// (in order, in OpenedLog) so the host or a test can see what the app asked the phone to open.
 using Microsoft.Maui.ApplicationModel;
 
 namespace Selridex.Device;
@@ -14,19 +14,16 @@ public sealed class OpenedLog
 
 public sealed class PhoneLauncher(OpenedLog log) : ILauncher
 {
-    public List<Uri> Opened { get; } = new();
     public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
-    public Task<bool> OpenAsync(Uri uri) { lock (Opened) Opened.Add(uri); log.Add("launcher: " + uri.OriginalString); return Task.FromResult(true); }
+    public Task<bool> OpenAsync(Uri uri) { log.Add("launcher: " + uri.OriginalString); return Task.FromResult(true); }
     public Task<bool> OpenAsync(OpenFileRequest request) { log.Add("launcher file: " + request?.File?.FullPath); return Task.FromResult(true); }
     public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
 }
 
 public sealed class PhoneBrowser(OpenedLog log) : IBrowser
 {
-    public List<Uri> Opened { get; } = new();
     public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
     {
-        lock (Opened) Opened.Add(uri);
         log.Add("browser: " + uri.OriginalString + (options?.LaunchMode == BrowserLaunchMode.External ? " (external)" : ""));
         return Task.FromResult(true);
     }

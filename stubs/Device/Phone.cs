@@ -17,7 +17,6 @@ public sealed class Phone
     static UiThread uiThread;
 
     public UiThread Ui { get; private init; }
-    public DeviceStore Store { get; private init; }
     public PhonePreferences Preferences { get; private init; }
     public PhoneSecureStorage SecureStorage { get; private init; }
     public PhoneDeviceInfo DeviceInfo { get; private init; }
@@ -27,9 +26,6 @@ public sealed class Phone
     public PhoneGeolocation Geolocation { get; private init; }
     /// <summary>Everything the launcher and the browser were asked to open, in order.</summary>
     public OpenedLog Opened { get; private init; }
-
-    /// <summary>The phone installed last.</summary>
-    public static Phone Current { get; private set; }
 
     /// <summary>
     /// Installs the phone. The storage folder is deviceDir, else $SELRIDEX_DEVICE_DIR, else ./phone.
@@ -45,7 +41,6 @@ public sealed class Phone
         var phone = new Phone
         {
             Ui = uiThread,
-            Store = store,
             Preferences = new PhonePreferences(store),
             SecureStorage = new PhoneSecureStorage(store),
             DeviceInfo = new PhoneDeviceInfo(),
@@ -66,7 +61,7 @@ public sealed class Phone
         SetInternal(typeof(Microsoft.Maui.ApplicationModel.Browser), "SetDefault", phone.Browser);
         SetInternal(typeof(Microsoft.Maui.Devices.Sensors.Geolocation), "SetDefault", phone.Geolocation);
         DependencyService.RegisterSingleton<IFontNamedSizeService>(new PhoneFontSizes());
-        return Current = phone;
+        return phone;
     }
 
     static void SetInternal(Type type, string method, params object[] args)

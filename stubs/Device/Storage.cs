@@ -55,8 +55,6 @@ public sealed class PhonePreferences(DeviceStore store) : IPreferences
         if (value is null) { Remove(key, sharedName); return; }
         string text = value switch
         {
-            DateTime d => d.ToString("o", CultureInfo.InvariantCulture),
-            DateTimeOffset d => d.ToString("o", CultureInfo.InvariantCulture),
             IFormattable f => f.ToString(null, CultureInfo.InvariantCulture),
             _ => value.ToString(),
         };
@@ -69,9 +67,7 @@ public sealed class PhonePreferences(DeviceStore store) : IPreferences
         if (text is null) return defaultValue;
         try
         {
-            object v = typeof(T) == typeof(DateTime) ? DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
-                     : typeof(T) == typeof(DateTimeOffset) ? DateTimeOffset.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
-                     : Convert.ChangeType(text, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
+            object v = Convert.ChangeType(text, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
             return (T)v;
         }
         catch (FormatException) { return defaultValue; }
