@@ -28,9 +28,7 @@ public class MopupService
 
         // A popup is shown over the window, so it is parented to it: resource lookups then go
         // through the window to the application, and MAUI sends Appearing to pages in a window.
-        Application application = Application.Current;
-        Window window = application?.Windows.FirstOrDefault();
-        page.Parent = (Element)window ?? application;
+        page.Parent = Application.Current?.Windows.FirstOrDefault();
 
         popupStack.Add(page);
         page.Appear();

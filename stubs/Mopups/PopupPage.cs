@@ -17,10 +17,6 @@ public class PopupPage : ContentPage
         set => SetValue(AnimationProperty, value);
     }
 
-    // True while OnAppearing was called directly, because the popup is not in a window that
-    // belongs to the application (MAUI's SendAppearing does nothing in that case).
-    bool appearedOutsideWindow;
-
     // Called by MopupService just before the popup is closed; the app's popups override it.
     protected virtual Task OnDisappearingAnimationBeginAsync()
     {
@@ -42,30 +38,12 @@ public class PopupPage : ContentPage
     // Runs the page's appearing lifecycle (OnAppearing and the Appearing event).
     internal void Appear()
     {
-        bool appeared = false;
-        EventHandler onAppearing = (sender, e) => appeared = true;
-        Appearing += onAppearing;
         SendAppearing();
-        Appearing -= onAppearing;
-
-        if (!appeared)
-        {
-            appearedOutsideWindow = true;
-            OnAppearing();
-        }
     }
 
     // Runs the page's disappearing lifecycle (OnDisappearing and the Disappearing event).
     internal void Disappear()
     {
-        if (appearedOutsideWindow)
-        {
-            appearedOutsideWindow = false;
-            OnDisappearing();
-        }
-        else
-        {
-            SendDisappearing();
-        }
+        SendDisappearing();
     }
 }
