@@ -18,8 +18,6 @@ namespace Android.Content
         }
 
         public string Action { get; }
-
-        public override string ToString() => Action;
     }
 }
 

@@ -16,11 +16,6 @@ namespace Android.Graphics
         public byte G { get; }
         public byte B { get; }
         public byte A { get; }
-
-        // Android's packed form: alpha, red, green, blue, 8 bits each.
-        public int ToArgb() => (A << 24) | (R << 16) | (G << 8) | B;
-
-        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
     }
 }
 

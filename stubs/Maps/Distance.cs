@@ -16,6 +16,4 @@ public readonly struct Distance
     public static Distance FromMeters(double meters) => new Distance(meters);
 
     public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000);
-
-    public override string ToString() => $"{Meters} m";
 }

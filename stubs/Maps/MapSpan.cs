@@ -50,7 +50,4 @@ public class MapSpan
 
         return new MapSpan(center, latitudeDegrees, longitudeDegrees);
     }
-
-    public override string ToString() =>
-        FormattableString.Invariant($"{Center.Latitude},{Center.Longitude} (span {LatitudeDegrees} x {LongitudeDegrees} degrees)");
 }

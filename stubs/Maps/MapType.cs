@@ -5,6 +5,4 @@ namespace Microsoft.Maui.Maps;
 public enum MapType
 {
     Street,
-    Satellite,
-    Hybrid,
 }
