@@ -114,14 +114,8 @@ public sealed class Screen
             if (stack != null && stack.Count > 1 && stack[^1] != null) return stack[^1];
             return shell.CurrentPage ?? (section?.CurrentItem as IShellContentController)?.Page;
         }
-        return Current(root);
+        return root;
     }
-
-    static Page Current(Page page) => page switch
-    {
-        NavigationPage nav => nav.CurrentPage,
-        _ => page,
-    };
 
     sealed class Reader(Screen screen)
     {
@@ -221,7 +215,7 @@ public sealed class Screen
             Span s => s.Text,
             Label l => l.FormattedText != null ? string.Concat(l.FormattedText.Spans.Select(s => s.Text)) : l.Text,
             Button b => b.Text,
-            InputView i => Quote(i.Text) + (string.IsNullOrEmpty(i.Text) && i is Entry or Editor ? Placeholder(i) : "") + (i is Entry { IsPassword: true } ? " (password)" : ""),
+            InputView i => Quote(i.Text) + (string.IsNullOrEmpty(i.Text) ? Placeholder(i) : "") + (i is Entry { IsPassword: true } ? " (password)" : ""),
             Picker p => PickerText(p),
             DatePicker d => d.Date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) ?? "(no date)",
             ActivityIndicator a => a.IsRunning ? "running" : null,
