@@ -161,17 +161,15 @@ public sealed class Screen
             foreach (var child in Children(e)) Walk(child, depth);
         }
 
-        void WalkList(ItemsView<Cell> lv, int depth) => WalkItems(lv, depth, ((ITemplatedItemsView<Cell>)lv).TemplatedItems.Count,
-            i => { var cell = ((ITemplatedItemsView<Cell>)lv).TemplatedItems[i]; return (cell.BindingContext, cell); });
-
-        void WalkItems(Element list, int depth, int count, Func<int, (object item, Element view)> get)
+        void WalkList(ListView list, int depth)
         {
             names.TryGetValue(list, out var listName);
-            for (int i = 0; i < count; i++)
+            var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+            for (int i = 0; i < cells.Count; i++)
             {
-                var (item, view) = get(i);
+                Element view = cells[i];
                 var root = view is ViewCell vc ? vc.View : view;
-                var entry = new ScreenItem { Name = listName ?? "LIST", Element = root, Kind = "item", Depth = depth, List = list, ListIndex = i, ListItem = item };
+                var entry = new ScreenItem { Name = listName ?? "LIST", Element = root, Kind = "item", Depth = depth, List = list, ListIndex = i, ListItem = view.BindingContext };
                 screen.Items.Add(entry);
                 if (root == null) continue;
                 if (view != root) Names(view);
