@@ -32,6 +32,8 @@ public class HistoryAndStorageTests
         using var server = Phone.StartServer();
         lock (server.State) server.State.storageAddresses["Spain"] = server.State.storageAddresses["Spain"] with { zip = "hide" };
         var nino = server.Customer();
+        int turkey = nino.storageTariffPlans.FindIndex(p => p.storezone == 467);
+        nino.storageTariffPlans[turkey] = nino.storageTariffPlans[turkey] with { transp_price = 1234 };
         var host = Phone.Dashboard(server);
         host.Menu();
         host.Tap("lblStorages");
@@ -42,7 +44,7 @@ public class HistoryAndStorageTests
         Assert.Equal("6.50 €", host.Text("lblTariff"));
         Assert.Equal($"\"SX {nino.identifier}\"", host.Text("lblAddress2"));
         host.Pick("lkpStorage", "Turkey");
-        Assert.Equal("4.50 $", host.Text("lblTariff"));
+        Assert.Equal("12.34 $", host.Text("lblTariff"));
         Assert.Equal($"\"{nino.firstNameEn} {nino.lastNameEn} {nino.identifier}\"", host.Text("lblName"));
         host.Pick("lkpStorage", "UK");
         Assert.Equal("-", host.Text("lblTariff"));

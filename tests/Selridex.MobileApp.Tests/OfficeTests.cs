@@ -44,10 +44,11 @@ public class OfficeTests
         Assert.Equal(["სელრიდექსი ვაკე", "სელრიდექსი გლდანი", "სელრიდექსი ქუთაისი", "სელრიდექსი ბათუმი"], shownOffices(host));
     }
 
-    /// <summary>The office map shown: its name, and its one pin and the region it moved to, at the office's location on the server.</summary>
+    /// <summary>The office map shown: its name, no loading panel, and its one pin and the region it moved to, at the office's location on the server.</summary>
     static void checkMap(PhoneHost host, Selridex.Server.StubServer server, string name, string zip)
     {
         Assert.Equal(name, host.Text("txtScName"));
+        Assert.Null(host.Screen().Find("pnlLoading"));   // the loading panel goes when the map has loaded
         Thread.Sleep(700);   // the page moves the map after 500 ms
         host.WaitIdle();
         Selridex.Server.OfficeLocation office;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Selridex.MobileApp.Helpers;
 using Selridex.MobileApp.Host;
 using Selridex.Server;
@@ -49,7 +50,14 @@ public class ParcelActionTests
         using var server = Phone.StartServer();
         var host = Phone.Dashboard(server, Phone.Company, Phone.CompanyPassword);
 
-        openNewDeclaration(host);
+        host.Cap = TimeSpan.FromSeconds(2);
+        lock (server.State)   // the server holds its replies: the page opens meanwhile, and the phone answers
+        {
+            Assert.True(Task.Run(() => openNewDeclaration(host)).Wait(TimeSpan.FromSeconds(10)));
+            Assert.Equal("ParcelDeclarePage", host.Page());
+        }
+        host.Cap = TimeSpan.FromSeconds(30);
+        Phone.Until(host, () => host.Text("lblCustAddress") != null);
         Assert.Equal("45 Tsereteli Ave, office 12", host.Text("lblCustAddress"));
         host.Type("txtTrackingCode", "KT-0001");
         host.Tap("pnlSender");
@@ -89,6 +97,18 @@ public class ParcelActionTests
         Assert.Equal(("next.co.uk", 826, 2599), (declared.link, declared.currency, declared.products.Single().price));
         host.Tap("imgBack");
         Assert.Equal("Declared", host.Text("lblDeclare#2"));
+
+        // On a phone with a decimal comma the saved price reads back as the form takes it, and saves again.
+        var culture = host.OnUi(() => CultureInfo.CurrentCulture);
+        host.OnUi(() => CultureInfo.CurrentCulture = new CultureInfo("ka-GE"));
+        try
+        {
+            host.Tap("btnDeclare#2");
+            Assert.Equal("\"25.99\"", host.Text("txtPrice"));
+            host.Tap("btnDeclare");
+            Assert.Equal("Operation successfull", host.Text("lblMessage"));
+        }
+        finally { host.OnUi(() => CultureInfo.CurrentCulture = culture); }
     }
 
     [Fact]

@@ -68,8 +68,9 @@ public partial class CustomProductsPanel : ContentView
             // Single throws if the session has no category, or more than one, with this id.
             ProductCategory category = StaticData.userSession.productCategories.Single(x => x.CategoryID == _productInfo.categoryId);
 
-            // The stored price is in cents, so 1250 shows as 12.5.
-            txtPrice.Text = (_productInfo.price.ConvertTo<double>() / 100).ToString();
+            // The stored price is in cents, so 1250 shows as 12.5, with the dot the price check
+            // and the price getter read whatever the phone's culture.
+            txtPrice.Text = (_productInfo.price.ConvertTo<double>() / 100).ToString(System.Globalization.CultureInfo.InvariantCulture);
             lkpGoods.SelectedItem = category;
         }
     }

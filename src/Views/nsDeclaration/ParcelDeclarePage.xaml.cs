@@ -73,12 +73,12 @@ public partial class ParcelDeclarePage : ContentPage
 
     #region INIT
 
-    private void init()
+    private async void init()
     {
         // Combos must load before the data, because loadData looks up the parcel's currency in
-        // currencyInfos.
+        // currencyInfos. The rest waits for the data, while the page is already shown.
         loadCombos();
-        loadData();
+        await loadData();
 
         btnDeclare.ButtonFunc = saveDataAsync;
 
@@ -228,10 +228,11 @@ public partial class ParcelDeclarePage : ContentPage
         lkpCurrency.ItemDisplayBinding = new Binding("currencyCode");
     }
 
-    private void loadData()
+    private async Task loadData()
     {
         // The addresses are refreshed first so the main-address check below sees current data.
-        CustomerService.getCustomerAddressesAsync().Wait();
+        // Awaited, so the UI thread is not held while the request runs.
+        await CustomerService.getCustomerAddressesAsync();
 
         // SingleOrDefault throws if more than one address is flagged as main.
         CustomerAddress mainAddress = StaticData.userSession.customerAddresses.SingleOrDefault(s => s.is_main == "1");
@@ -355,10 +356,17 @@ public partial class ParcelDeclarePage : ContentPage
                 string addressId = lblMainAddressId.Text;
 
                 // The zip is saved before the declaration, and only when both a zip and an address
-                // id are set. Address id and zip are only filled on the postal-code path.
+                // id are set. Address id and zip are only filled on the postal-code path. A zip the
+                // server refuses is shown as the error, and nothing is declared.
                 if(UtilitiesLocal.IsNotEmpty(selectedZip) && UtilitiesLocal.IsNotEmpty(addressId))
                 {
-                    await CustomerService.changeCustomerAddressAsync(null, true, UtilitiesLocal.ConvertTo<decimal>(addressId), selectedZip);
+                    ResultCode resultZip = await CustomerService.changeCustomerAddressAsync(null, true, UtilitiesLocal.ConvertTo<decimal>(addressId), selectedZip);
+                    if (resultZip != ResultCode.success)
+                    {
+                        await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(resultZip);
+                        btnDeclare.EndLoading();
+                        return;
+                    }
                     await CustomerService.getCustomerAddressesAsync();
                 }
 

@@ -40,8 +40,8 @@ public partial class OfficeMapPage : ContentPage
         this.txtSaturday.Text = workhours[1].Substring(0, workhours[1].IndexOf(':') + 1);
         this.txtWeekdayHours.Text = workhours[0].Substring(workhours[0].IndexOf(':') + 1);
         this.txtSaturdayHours.Text = workhours[1].Substring(workhours[1].IndexOf(':') + 1);
-        // Not awaited, so the constructor returns before the pin, region and officeLocation are
-        // set.
+        // Not awaited, so the constructor returns before the map moves to the office's region;
+        // the pin and officeLocation are set before that.
         setOfficePoint();
     }
 
@@ -59,22 +59,19 @@ public partial class OfficeMapPage : ContentPage
         };
 
         mapView.Pins.Add(officeLocation);
-
-        // The first delay gives the map time to appear before MoveToRegion, and the second holds
-        // back officeLocation, so a direction tap within about 2.5 seconds routes to a default
-        // (0,0) destination.
-        await Task.Delay(500);
-        mapView.MoveToRegion(mapSpan);
-
-        await Task.Delay(2000);
+        // Set at once, so a direction tap right after opening already routes to the office.
         this.officeLocation = pinLocation;
 
-        // Attached only after the delays; if the map has already raised Loaded by then, the
-        // loading panel stays visible.
+        // Attached before the first await, while the page is still being built, so the map's
+        // Loaded cannot come before it.
         mapView.Loaded += (object? s, EventArgs e) =>
         {
             pnlLoading.IsVisible = false;
         };
+
+        // The delay gives the map time to appear before MoveToRegion.
+        await Task.Delay(500);
+        mapView.MoveToRegion(mapSpan);
     }
 
     async Task imgDirection_ClickAsync()

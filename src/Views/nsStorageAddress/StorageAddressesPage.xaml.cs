@@ -69,11 +69,9 @@ namespace Selridex.MobileApp.Views.nsStorageAddress
             }
             else
             {
-                // Adding 0.00001 nudges the value so the string has at least four characters
-                // before Substring(0,4); e.g. 250 becomes 2.5000001, shown as "2.50". Four
-                // characters only fit prices below 1000 units, and a string shorter than four
-                // throws.
-                lblTariff.Text = ((resultPlan.TransportationPrice + 0.00001) / 100).ToString().Substring(0,4);
+                // The price is in cents and shows with two decimals, e.g. 250 as "2.50" and 1234
+                // as "12.34".
+                lblTariff.Text = (resultPlan.TransportationPrice / 100.0).ToString("0.00");
                 // A currency other than USD, EUR or GBP leaves the number without a symbol.
                 if ((Currency?)resultPlan.TransportationCurrency == Currency.USD)
                 {
