@@ -15,6 +15,6 @@ namespace Selridex.MobileApp.Models.ViewModels
         /// Only currencyId is compared; a null other never equals this instance.
         /// </summary>
         public bool Equals(CurrencyInfo? other) => currencyId == other?.currencyId;
-        public override int GetHashCode() => currencyId.GetHashCode() ^ (currencyCode?.GetHashCode() ?? 0);
+        public override int GetHashCode() => currencyId.GetHashCode();
     }
 }

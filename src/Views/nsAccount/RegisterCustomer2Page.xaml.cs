@@ -19,10 +19,9 @@ public partial class RegisterCustomer2Page : ContentPage
         btnNext.ButtonFunc = loadNextPage;
 
         txtMobile.ValidationRegex = numbersRegex;
-        // The newest selectable birth date is one day after the date exactly 18 years ago, so
-        // someone whose 18th birthday is tomorrow can still pick it; widening this lets minors
-        // register.
-        dtRegisterDate.MaximumDate = DateTime.Now.AddYears(-18).AddDays(1);
+        // The newest selectable birth date is the date exactly 18 years ago, so only someone who
+        // is 18 by today can pick it; widening this lets minors register.
+        dtRegisterDate.MaximumDate = DateTime.Now.AddYears(-18);
 
         if (customerRegistration.customerRegistration1.isLegal == 1){
             pnlPersonal.IsVisible = false;

@@ -103,12 +103,9 @@ public partial class ParcelsPage : ContentPage
 			this.lblDebt.Text = $"0.00";
 		}
 
-		// The points button is only ever hidden here, never re-shown, so after a refresh that
-		// makes paying possible again it stays hidden until the page is recreated.
-		if (customerBalanceInfo.pointsAmount < customerBalanceInfo.debt || customerBalanceInfo.points <= 0)
-		{
-			this.btnPayPoints.IsVisible = false;
-        }
+		// The points button shows only while the points cover the debt, and again after a
+		// refresh that makes paying possible.
+		this.btnPayPoints.IsVisible = !(customerBalanceInfo.pointsAmount < customerBalanceInfo.debt || customerBalanceInfo.points <= 0);
     }
 
 	private void fillContent()
@@ -188,10 +185,11 @@ public partial class ParcelsPage : ContentPage
 			if (results.Any(code => code != ResultCode.success))
 			{
                 await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(results.First(x => x != ResultCode.success));
-                return;
 			}
-
-			await fillContentTask();
+			else
+			{
+				await fillContentTask();
+			}
 		}
 		catch (Exception ex)
 		{
