@@ -1,4 +1,3 @@
-using System.Globalization;
 using Selridex.MobileApp.Helpers;
 using Selridex.MobileApp.Host;
 using Selridex.Server;
@@ -99,16 +98,13 @@ public class ParcelActionTests
         Assert.Equal("Declared", host.Text("lblDeclare#2"));
 
         // On a phone with a decimal comma the saved price reads back as the form takes it, and saves again.
-        var culture = host.OnUi(() => CultureInfo.CurrentCulture);
-        host.OnUi(() => CultureInfo.CurrentCulture = new CultureInfo("ka-GE"));
-        try
+        host.WithDecimalComma(() =>
         {
             host.Tap("btnDeclare#2");
             Assert.Equal("\"25.99\"", host.Text("txtPrice"));
             host.Tap("btnDeclare");
             Assert.Equal("Operation successfull", host.Text("lblMessage"));
-        }
-        finally { host.OnUi(() => CultureInfo.CurrentCulture = culture); }
+        });
     }
 
     [Fact]

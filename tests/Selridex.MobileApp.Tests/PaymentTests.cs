@@ -67,4 +67,17 @@ public class PaymentTests
         Assert.Equal("ParcelsPage", host.Page());
         Assert.Equal("12.5", host.Text("lblBalance"));
     }
+
+    [Fact]
+    public void TheOtherBanksFormCarriesTheAmountWithADotOnEveryPhone()
+    {
+        using var server = Phone.StartServer();
+        var host = Phone.Dashboard(server, Phone.Giorgi, Phone.GiorgiPassword);
+        host.Tap("btnFillBalance");
+        host.Type("txtAmount", "12.50");
+        host.Tap("pnltbc");
+        host.WithDecimalComma(() => host.Tap("btnPay"));
+        string html = host.OnUi(() => ((HtmlWebViewSource)((WebView)host.Screen().Find("WebBrowser").Element).Source).Html);
+        Assert.Contains("name = 'amount' value = '12.5'", html);
+    }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Selridex.MobileApp.Host;
 using Selridex.Server;
 
@@ -71,6 +72,15 @@ static class Phone
         host.Tap("btnConfirm");
         Assert.Equal("Operation successfull", host.Text("lblMessage"));
         host.Tap("imgBack");
+    }
+
+    /// <summary>Runs act on a phone set to Georgian number formats (a decimal comma), then sets it back.</summary>
+    public static void WithDecimalComma(this PhoneHost host, Action act)
+    {
+        var culture = host.OnUi(() => CultureInfo.CurrentCulture);
+        host.OnUi(() => CultureInfo.CurrentCulture = new CultureInfo("ka-GE"));
+        try { act(); }
+        finally { host.OnUi(() => CultureInfo.CurrentCulture = culture); }
     }
 
     /// <summary>The class name of the page or popup shown.</summary>

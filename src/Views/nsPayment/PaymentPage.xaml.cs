@@ -62,7 +62,7 @@ public partial class PaymentPage : ContentPage
             Html = $"<html><head><title>Redirect</title></head><body onload = 'document.frm1.submit()'>" +
                    $"    <form name = 'frm1' action = 'https://portal.example/pay/' method = 'POST'>" +
                    $"    <input type = 'hidden' name = 'user_id' value = '{StaticData.userSession.sessionInfo.id}'>" +
-                   $"    <input type = 'hidden' name = 'amount' value = '{_paymentInfo.Amount.ConvertTo<decimal>() / 100}'>" +
+                   $"    <input type = 'hidden' name = 'amount' value = '{(_paymentInfo.Amount.ConvertTo<decimal>() / 100).ToString(System.Globalization.CultureInfo.InvariantCulture)}'>" +
                    $"    <noscript>        <input type = 'submit' name = 'submit' value = 'Submit'></center>    </noscript>    </form></body></html> "
         };
 
