@@ -66,13 +66,8 @@ public class PaymentTests
         host.Tap("imgBack");
         Assert.Equal("ParcelsPage", host.Page());
         Assert.Equal("12.5", host.Text("lblBalance"));
-    }
 
-    [Fact]
-    public void TheOtherBanksFormCarriesTheAmountWithADotOnEveryPhone()
-    {
-        using var server = Phone.StartServer();
-        var host = Phone.Dashboard(server, Phone.Giorgi, Phone.GiorgiPassword);
+        // The other bank's form carries the amount with a dot, on a phone with a decimal comma too.
         host.Tap("btnFillBalance");
         host.Type("txtAmount", "12.50");
         host.Tap("pnltbc");
