@@ -49,13 +49,14 @@ public class ParcelActionTests
         using var server = Phone.StartServer();
         var host = Phone.Dashboard(server, Phone.Company, Phone.CompanyPassword);
 
+        var cap = host.Cap;
         host.Cap = TimeSpan.FromSeconds(2);
         lock (server.State)   // the server holds its replies: the page opens meanwhile, and the phone answers
         {
             Assert.True(Task.Run(() => openNewDeclaration(host)).Wait(TimeSpan.FromSeconds(10)));
             Assert.Equal("ParcelDeclarePage", host.Page());
         }
-        host.Cap = TimeSpan.FromSeconds(30);
+        host.Cap = cap;
         Phone.Until(host, () => host.Text("lblCustAddress") != null);
         Assert.Equal("45 Tsereteli Ave, office 12", host.Text("lblCustAddress"));
         host.Type("txtTrackingCode", "KT-0001");
