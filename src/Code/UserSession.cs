@@ -36,9 +36,8 @@ namespace Selridex.MobileApp.Code
 
                 result = ResultCode.success;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string msg = ex.Message;
                 result = ResultCode.internalError;
             }
             return result;

@@ -129,9 +129,8 @@ public partial class LogInPage : ContentPage
                 await displayErrorAlertAndLogutSessionAsync(resultCode);
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string exceptionMsg = ex.Message;
             await endLoadingWithErrorAsync(ResultCode.internalError);
         }
     }

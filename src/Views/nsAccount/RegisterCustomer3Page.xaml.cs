@@ -104,9 +104,8 @@ public partial class RegisterCustomer3Page : ContentPage
 					break;
 			}
 		}
-		catch (Exception ex)
+		catch (Exception)
 		{
-			string message = ex.Message;
 			await UtilitiesLocal.displayAlertTask(true, ResultCode.internalError);
 		}
 
@@ -167,9 +166,8 @@ public partial class RegisterCustomer3Page : ContentPage
 					break;
 			}
 		}
-		catch (Exception ex)
+		catch (Exception)
 		{
-			string message = ex.Message;
 			await UtilitiesLocal.displayAlertTask(true, ResultCode.internalError);
 		}
 	}
@@ -197,9 +195,8 @@ public partial class RegisterCustomer3Page : ContentPage
 					break;
 			}
 		}
-		catch (Exception ex)
+		catch (Exception)
 		{
-			string message = ex.Message;
 			await UtilitiesLocal.displayAlertTask(true, ResultCode.internalError);
 		}
 	}

@@ -118,10 +118,8 @@ public partial class AddCustomerAddressPage : ContentPage
                 else
                     await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(resultCode);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var message = ex.Message;
-
                 await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
             }
         }

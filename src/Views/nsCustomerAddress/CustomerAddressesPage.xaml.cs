@@ -64,9 +64,8 @@ public partial class CustomerAddressesPage : ContentPage
                 await fillContentTask();
             }
         }
-		catch (Exception _ex)
+		catch (Exception)
 		{
-			string _errorMessages = _ex.Message;
             await Code.UtilitiesLocal.displayErrorAlertAndLogutTask(Models.ResultCode.internalError);
         }
 

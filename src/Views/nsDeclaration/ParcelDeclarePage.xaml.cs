@@ -405,10 +405,8 @@ public partial class ParcelDeclarePage : ContentPage
                     await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(resultService);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string exMessage = ex.Message;
-
                 await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
             }
         }

@@ -151,9 +151,8 @@ public partial class OfficeMapPage : ContentPage
             }
             return false;
         }
-        catch (Exception e)
+        catch (Exception)
         {
-            string msg = e.Message;
             return false;
         }
     }

@@ -102,9 +102,8 @@ namespace Selridex.MobileApp.Views.nsOffice
                     await fillContentTask();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var s = ex.Message;
                 await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
             }
             // Runs after success, failure and exceptions alike, so the spinner and loading panel

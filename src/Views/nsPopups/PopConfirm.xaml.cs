@@ -67,8 +67,7 @@ namespace Selridex.MobileApp.Views.nsPopups {
                     await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(resultCode);
                 }
             }
-            catch(Exception ex) {
-                ex.Message.ToString();
+            catch(Exception) {
                 await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
             }
             // Clearing the busy state after the try/catch covers both the success and the error

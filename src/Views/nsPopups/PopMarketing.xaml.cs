@@ -73,10 +73,8 @@ namespace Selridex.MobileApp.Views.nsPopups
                     await UtilitiesLocal.displayAlertTask(true, resultCode);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string message = ex.Message;
-
                 await UtilitiesLocal.displayAlertTask(true, ResultCode.internalError);
             }
         }

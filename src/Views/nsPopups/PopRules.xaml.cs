@@ -52,11 +52,10 @@ namespace Selridex.MobileApp.Views.nsPopups
                     await _logoutAppAsync(result);
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any failure while saving, including a throw from the success path, is treated as
                 // internalError and logs the user out.
-                string _msg = ex.Message;
                 await _logoutAppAsync(ResultCode.internalError);
             }
 

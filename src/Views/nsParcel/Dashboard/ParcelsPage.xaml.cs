@@ -191,10 +191,8 @@ public partial class ParcelsPage : ContentPage
 				await fillContentTask();
 			}
 		}
-		catch (Exception ex)
+		catch (Exception)
 		{
-			var message = ex.Message;
-
 			await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
 		}
 

@@ -90,9 +90,8 @@ public partial class ParcelHistoryPage : ContentPage
                 await fillContentTask();
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string errorMessage = ex.Message;
             await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
         }
         // Both indicators are cleared even after an error, so the spinner never stays up after a
@@ -122,9 +121,8 @@ public partial class ParcelHistoryPage : ContentPage
                 await fillContentTask();
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string errrorMessage = ex.Message;
             await UtilitiesLocal.displayErrorAlertAndLogutTask(ResultCode.internalError);
         }
         // The one-second pause keeps isLoading set after the load finishes, so the guard above
