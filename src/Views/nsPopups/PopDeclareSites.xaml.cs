@@ -1,6 +1,5 @@
 using Selridex.MobileApp.Code;
 using Selridex.MobileApp.Models.ServiceModels;
-using Mopups.PreBuilt;
 using Mopups.Services;
 using System;
 using System.Linq;
