@@ -81,13 +81,11 @@ namespace Selridex.MobileApp.Code
         //===========================================================================================
         static public async Task<string> ServiceRequestJsonAsync(string url, Dictionary<string,string>? headers, string content)
         {
-            string jsonResponse = string.Empty;
-            
             var bytes = await ServiceRequestStreamAsync(url, headers, content).ConfigureAwait(false);
             // An empty body becomes an empty string, which ServiceRequestApiAsync treats as an
             // error.
             if (bytes==null || bytes.Length==0)
-                return jsonResponse;
+                return string.Empty;
 
             return  UtilitiesLocal.BytesToString(bytes) ;
         }
@@ -99,11 +97,9 @@ namespace Selridex.MobileApp.Code
             // need to inspect status.
             try
             {
-                string response;
-                var configure = ServiceRequestJsonAsync(url, headers, content).ConfigureAwait(false);
                 // Awaiting here, inside the try, lets faults from the request reach the catch
                 // blocks below.
-                response = await configure; // on this await the exceptions will be catched
+                string response = await ServiceRequestJsonAsync(url, headers, content).ConfigureAwait(false);
                 if (UtilitiesLocal.IsEmpty(response))
                     throw new Exception("No Data Returned");
 

@@ -4,7 +4,6 @@ using Microsoft.Maui.Platform;
 using Microsoft.Maui.Controls.Platform;
 using Android.Graphics.Drawables;
 using Android.Util;
-using StringConverter = System.Convert;
 using EditText = Android.Widget.EditText;
 using IView = Microsoft.Maui.IView;
 using Selridex.MobileApp.Code;
@@ -32,7 +31,7 @@ namespace Selridex.MobileApp.Handlers
             // Stroke width goes to Android in raw pixels, while the corner radius is converted
             // from dp.
             gradientDrawable.SetStroke(cDate.BorderWidth, cDate.BorderColor.ToPlatform());
-            gradientDrawable.SetCornerRadius(GetPixelsFromDP(nativeEntry.Context, StringConverter.ToSingle(cDate.CornerRadius)));
+            gradientDrawable.SetCornerRadius(GetPixelsFromDP(nativeEntry.Context, Convert.ToSingle(cDate.CornerRadius)));
 
             nativeEntry.SetBackground(gradientDrawable);
             #endregion Borderless

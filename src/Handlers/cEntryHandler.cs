@@ -4,7 +4,6 @@ using Microsoft.Maui.Platform;
 using Microsoft.Maui.Controls.Platform;
 using Android.Graphics.Drawables;
 using Android.Util;
-using StringConverter = System.Convert;
 using EditText = Android.Widget.EditText;
 using IView = Microsoft.Maui.IView;
 
@@ -33,7 +32,7 @@ namespace Selridex.MobileApp.Handlers
             // Stroke width is in raw pixels, unlike the corner radius below, which is converted
             // from dp.
             gradientDrawable.SetStroke(cEntry.BorderWidth, cEntry.BorderColor.ToPlatform());
-            gradientDrawable.SetCornerRadius(GetPixelsFromDP(nativeEntry.Context, StringConverter.ToSingle(cEntry.CornerRadius)));
+            gradientDrawable.SetCornerRadius(GetPixelsFromDP(nativeEntry.Context, Convert.ToSingle(cEntry.CornerRadius)));
 
             nativeEntry.SetBackground(gradientDrawable);
             #endregion Borderless

@@ -10,7 +10,7 @@ public partial class CustomHeader : ContentView
     /// Default font size is 5 until a page sets FontSize; each change is pushed straight onto the
     /// title label, so the label never reads this property itself.
     /// </summary>
-    public static readonly BindableProperty FontSizeProperty = BindableProperty.Create("FontSize", typeof(double), typeof(CustomHeader), defaultValue: Convert.ToDouble(5), defaultBindingMode: BindingMode.TwoWay, propertyChanged: FontSizeChanged);
+    public static readonly BindableProperty FontSizeProperty = BindableProperty.Create("FontSize", typeof(double), typeof(CustomHeader), defaultValue: 5.0, defaultBindingMode: BindingMode.TwoWay, propertyChanged: FontSizeChanged);
     static void FontSizeChanged(BindableObject bindable, object oldValue, object newValue)
     {
         ((CustomHeader)bindable).lblHeaderTitle.FontSize = (double)newValue;

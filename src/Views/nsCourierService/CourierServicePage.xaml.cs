@@ -44,7 +44,7 @@ public partial class CourierServicePage : ContentPage
     {
         // The original caption is kept so the weight suffix can be rebuilt instead of appended
         // repeatedly.
-        saveButtonCaption = btnDelivery.ButtonTitle.ToString();
+        saveButtonCaption = btnDelivery.ButtonTitle;
 
         // The statement text is a format string whose placeholder receives the flight number.
         lblStatement.Text = string.Format(lblStatement.Text, parcelinfo.race.flightNo);

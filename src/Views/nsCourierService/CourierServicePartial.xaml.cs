@@ -34,7 +34,7 @@ namespace Selridex.MobileApp.Views.nsCourierService
 			// keeps the fraction that integer division would drop.
 			lblWeight.Text = $"{parcelinfo.pessWeight.ConvertTo<decimal>() / 1000}";
 			lblTracking.Text = parcelinfo.trackingCode;
-			isActivated = parcelinfo.homeDelivery == 1 ? true : false;
+			isActivated = parcelinfo.homeDelivery == 1;
 
 			// Condition 3 hides the damaged marker by making it transparent and nearly zero-sized
 			// rather than removing the span, so the weight line keeps its spacing.

@@ -16,7 +16,7 @@ public partial class PaymentChoicePage : ContentPage
     /// "10." or ".5".
     /// </summary>
     private Regex regex = new Regex(@"^[0-9]+(\.[0-9]{1,2})?$");
-    private PaymentOrg paymentOrg = new PaymentOrg();
+    private PaymentOrg paymentOrg = PaymentOrg.undefined;
     List<PaymentMethodPartial> paymentMethodPartials = new List<PaymentMethodPartial>();
     string bankCardHashId;
 

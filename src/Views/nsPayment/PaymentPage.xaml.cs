@@ -46,13 +46,12 @@ public partial class PaymentPage : ContentPage
             $"o.type={_paymentInfo.TransactionType.ToInt()}"
         };
 
-        UrlWebViewSource newUrlWebViewSource = urlWebViewSource;
         if (_paymentInfo.TransactionType == TransactionType.SavedFill)
         {
-            newUrlWebViewSource.Url += $"&o.chid={_paymentInfo.CardHashId}";
+            urlWebViewSource.Url += $"&o.chid={_paymentInfo.CardHashId}";
         }
 
-        WebBrowser.Source = newUrlWebViewSource;
+        WebBrowser.Source = urlWebViewSource;
     }
 
     void loadTbcPaymentPage()
@@ -72,7 +71,6 @@ public partial class PaymentPage : ContentPage
     private async void WebBrowser_Navigating(object sender, WebNavigatingEventArgs e)
     {
         var url = e.Url;
-        var resultCode = e.Source;
 
         if (url.Contains("post.portal.example"))
         {
@@ -112,7 +110,7 @@ public partial class PaymentPage : ContentPage
             return;
         }
 
-        if (url.Contains("portal.example") && !url.Contains("mpi.gc.ge") && !url.Contains("mpi.gc.ge") && !url.Contains("pay") && !url.Contains("module") && !url.Contains("status"))
+        if (url.Contains("portal.example") && !url.Contains("mpi.gc.ge") && !url.Contains("pay") && !url.Contains("module") && !url.Contains("status"))
         {
             //შევსება შესრულებულია - გამოიძახე დასრულების მეთოდი
             e.Cancel = true;
