@@ -21,7 +21,7 @@ namespace Selridex.MobileApp.Code
         public List<StorageDeclareCurrencyInfo> storageDeclareCurrencyInfos { get; set; }
         public List<BankCardInfo> bankCardInfos { get; set; }
         public List<DeclareSiteInfo> declareSiteInfos { get; set; }
-        public static async Task<ResultCode> SetUserSessionAsyc(string userEmail, string password)
+        public static async Task<ResultCode> SetUserSessionAsync(string userEmail, string password)
         {
             ResultCode result = ResultCode.undefined;
 

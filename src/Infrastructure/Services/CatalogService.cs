@@ -33,12 +33,12 @@ namespace Selridex.MobileApp.Infrastructure.Services
             {
                 if (_responseInfo.status.responseStatus == ResultCode.success)
                 {
-                    var catalogDataResponse = _responseInfo.responseJson.FromJson<OfficeLocationsResponse>();
-                    if (catalogDataResponse is not null && catalogDataResponse?.officeAddresses is not null && catalogDataResponse?.officeLocations is not null)
+                    var officeLocationsResponse = _responseInfo.responseJson.FromJson<OfficeLocationsResponse>();
+                    if (officeLocationsResponse is not null && officeLocationsResponse?.officeAddresses is not null && officeLocationsResponse?.officeLocations is not null)
                     {
                         status = ResultCode.success;
-                        StaticData.userSession.officeLocations = catalogDataResponse.officeLocations;
-                        StaticData.userSession.officeAddresses = catalogDataResponse.officeAddresses;
+                        StaticData.userSession.officeLocations = officeLocationsResponse.officeLocations;
+                        StaticData.userSession.officeAddresses = officeLocationsResponse.officeAddresses;
                     }
                     else
                     {

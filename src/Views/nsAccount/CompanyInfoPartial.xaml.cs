@@ -30,14 +30,14 @@ public partial class CompanyInfoPartial : ContentView
             // Returns null when any field fails; callers must handle that.
             var data = new CustomerRegistration1Data
                 (
-                    txtNameEn.Text.Trim(),          //Name (En)
-                    string.Empty,                   //FirstName (EN)
-                    txtName.Text.Trim(),            //Name (Ge)
-                    string.Empty,                   //FirstName (Ar)
-                    string.Empty,                   //MiddleName
-                    txtName.Text.Trim(),            //FamilyName
-                    txtCompanyNo.Text.Trim(),       //Reg.No.
-                    1                               //Customer Type (Buisiness)
+                    txtNameEn.Text.Trim(),          //FirstNameEn
+                    string.Empty,                   //LastNameEn
+                    txtName.Text.Trim(),            //FirstNameGe
+                    string.Empty,                   //LastNameGe
+                    string.Empty,                   //PersonalNo
+                    txtName.Text.Trim(),            //CompanyName
+                    txtCompanyNo.Text.Trim(),       //CompanyCode
+                    1                               //isLegal (company)
                 );
 
             return data;
@@ -48,19 +48,19 @@ public partial class CompanyInfoPartial : ContentView
 
     private bool validateData()
     {
-        bool _c = true;
+        bool isValid = true;
 
         // Every field is checked with no early return, so each invalid entry gets its own
         // isNotValid call rather than stopping at the first.
         if (txtNameEn.isNotValid())
-            _c = false;
+            isValid = false;
 
         if (txtName.isNotValid())
-            _c = false;
+            isValid = false;
 
         if (txtCompanyNo.isNotValid())
-            _c = false;
+            isValid = false;
 
-        return _c;
+        return isValid;
     }
 }

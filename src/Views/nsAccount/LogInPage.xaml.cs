@@ -107,7 +107,7 @@ public partial class LogInPage : ContentPage
             // The stored password is already hashed, so the saved-session path passes it unchanged
             // while the button path hashes the typed text first; hashing twice would make the
             // restored sign-in fail.
-            ResultCode resultCode = await UserSession.SetUserSessionAsyc(user, password);
+            ResultCode resultCode = await UserSession.SetUserSessionAsync(user, password);
 
             if (resultCode == ResultCode.success)
             {
@@ -183,13 +183,13 @@ public partial class LogInPage : ContentPage
         Task<ResultCode> catalogDataTask = CatalogService.getCatalogDataAsync();
         Task<ResultCode> storageAddressTask = CatalogService.getStorageAddresses();
         Task<ResultCode> resourcesTask = CatalogService.getResources();
-        Task<ResultCode> DeclareCurrenciesTask = CatalogService.GetStorageDeclareCurrencyInfosAsync();
+        Task<ResultCode> declareCurrenciesTask = CatalogService.GetStorageDeclareCurrencyInfosAsync();
         Task<ResultCode> paymentMethodsTask = BillingService.setPaymentMethods();
         Task<ResultCode> declareSitesTask = CatalogService.GetDeclareSites();
 
         // All loads run in parallel and every one is awaited before checking; only the first
         // failing code in array order is reported, and the others are dropped.
-        ResultCode[] resultCodes = await Task.WhenAll(customerTask, customerParcelsTask, customerAddressesTask, customerReceivedParcelsTask, officeLocationsTask, catalogDataTask, storageAddressTask, DeclareCurrenciesTask, resourcesTask, paymentMethodsTask, declareSitesTask).ConfigureAwait(false);
+        ResultCode[] resultCodes = await Task.WhenAll(customerTask, customerParcelsTask, customerAddressesTask, customerReceivedParcelsTask, officeLocationsTask, catalogDataTask, storageAddressTask, declareCurrenciesTask, resourcesTask, paymentMethodsTask, declareSitesTask).ConfigureAwait(false);
 
         if (resultCodes.Any(code => code != ResultCode.success))
         {

@@ -74,16 +74,16 @@ public partial class RegisterCustomer1Page : ContentPage
     {
         // Clearing first keeps exactly one input form in the panel when the type is switched.
         pnlContent.Children.Clear();
-        var p = new PersonalInfoPartial();
-        pnlContent.Children.Add(p);
+        var personalInfo = new PersonalInfoPartial();
+        pnlContent.Children.Add(personalInfo);
         // Rebinding here keeps the Next button reading from whichever form is currently shown.
-        getCustomerData = p.getCustomerData;
+        getCustomerData = personalInfo.getCustomerData;
     }
     private void loadLegal()
     {
         pnlContent.Children.Clear();
-        var p = new CompanyInfoPartial();
-        pnlContent.Children.Add(p);
-        getCustomerData = p.getCustomerData;
+        var companyInfo = new CompanyInfoPartial();
+        pnlContent.Children.Add(companyInfo);
+        getCustomerData = companyInfo.getCustomerData;
     }
 }

@@ -83,33 +83,33 @@ public partial class RegisterCustomer2Page : ContentPage
 
     bool validateData() {
         
-        var x = true;
+        var isValid = true;
         
         // Every check runs without stopping at the first failure, so each invalid field is flagged
         // at once.
-        if (lkpCity.isNotValid()){x = false;}
-        if (lkpZip.isNotValid()){x = false;}
-        if (txtAddress.isNotValid()){x = false;}
-        if (txtMobile.isNotValid()){x = false;}
+        if (lkpCity.isNotValid()){isValid = false;}
+        if (lkpZip.isNotValid()){isValid = false;}
+        if (txtAddress.isNotValid()){isValid = false;}
+        if (txtMobile.isNotValid()){isValid = false;}
         // The birth date is checked only for non-legal customers, matching the hidden panel and
         // the null date sent for legal ones.
         if (customerRegistration.customerRegistration1.isLegal == 0)
-        if (dtRegisterDate.isNotValid()){x = false;}
+        if (dtRegisterDate.isNotValid()){isValid = false;}
 
-        return x;
+        return isValid;
     }
 
     private void lkpCity_SelectedIndexChanged(object sender, EventArgs e)
     {
         if (lkpCity.ItemsSource != null && lkpCity.SelectedIndex >= 0){
 
-            var c = lkpCity.SelectedItem as Models.ServiceModels.City;
-            if (c != null) {
+            var city = lkpCity.SelectedItem as Models.ServiceModels.City;
+            if (city != null) {
 
                 // The postal-code picker stays disabled until a city is chosen, since its list
                 // comes from that city.
                 lkpZip.IsEnabled = true;
-                lkpZip.ItemsSource = c.OfficeIndices;
+                lkpZip.ItemsSource = city.OfficeIndices;
             }
         }
     }

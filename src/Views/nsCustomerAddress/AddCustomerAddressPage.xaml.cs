@@ -133,11 +133,11 @@ public partial class AddCustomerAddressPage : ContentPage
     /// </summary>
     private Task closingTask()
     {
-        var returnTask = _reloadFunc!();
+        var reloadTask = _reloadFunc!();
 
-        var logoutTask = UtilitiesLocal.popPageTask();
+        var popTask = UtilitiesLocal.popPageTask();
 
-        return Task.WhenAll(returnTask, logoutTask);
+        return Task.WhenAll(reloadTask, popTask);
     }
 
     private void lkpCity_SelectedIndexChanged(object sender, EventArgs e)

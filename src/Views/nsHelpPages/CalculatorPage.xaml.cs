@@ -15,9 +15,9 @@ public partial class CalculatorPage : ContentPage
     {
         // KA maps to the "ge" site code; every other language is sent as its enum name in lower
         // case.
-        String sr_language = StaticData.language == Language.KA ? "ge" : StaticData.language.ToString().ToLower();
+        String language = StaticData.language == Language.KA ? "ge" : StaticData.language.ToString().ToLower();
 
-        webView.Source = "https://www.calc-site.example/?module=mobileCalc&language=" + sr_language;
+        webView.Source = "https://www.calc-site.example/?module=mobileCalc&language=" + language;
     }
     void webView_Navigated(object sender, WebNavigatedEventArgs e)
     {

@@ -51,14 +51,14 @@ public partial class OfficeMapPage : ContentPage
         Distance distance = Distance.FromKilometers(1);
         MapSpan mapSpan = MapSpan.FromCenterAndRadius(pinLocation, distance);
 
-        Microsoft.Maui.Controls.Maps.Pin officeLocation = new Microsoft.Maui.Controls.Maps.Pin
+        Microsoft.Maui.Controls.Maps.Pin officePin = new Microsoft.Maui.Controls.Maps.Pin
         {
             Label = string.Empty,
             Type = PinType.Place,
             Location = pinLocation
         };
 
-        mapView.Pins.Add(officeLocation);
+        mapView.Pins.Add(officePin);
         // Set at once, so a direction tap right after opening already routes to the office.
         this.officeLocation = pinLocation;
 
@@ -133,7 +133,7 @@ public partial class OfficeMapPage : ContentPage
             // Every failure in getting the position, the request or the parsing ends as false,
             // which brings back the direction button.
             Location currentLocation = await Geolocation.GetLocationAsync();
-            GoogleDirection googleDirection = await getDirectionsAsyc(currentLocation, this.officeLocation);
+            GoogleDirection googleDirection = await getDirectionsAsync(currentLocation, this.officeLocation);
             // Only the first route and its first leg are used; the request has no waypoints or
             // alternatives.
             if (googleDirection.Status == "OK")
@@ -170,7 +170,7 @@ public partial class OfficeMapPage : ContentPage
         mapView.MoveToRegion(MapSpan.FromCenterAndRadius(midPoint, Distance.FromMeters(distanceValue / 2.5)));
     }
 
-    async Task<GoogleDirection> getDirectionsAsyc(Location startLocation, Location finalLocation)
+    async Task<GoogleDirection> getDirectionsAsync(Location startLocation, Location finalLocation)
     {
         string directionsUrl = getDirectionsUrl(startLocation, finalLocation);
         string responseStr = await UtilitiesWeb.ServiceRequestJsonAsync(directionsUrl, null, null);

@@ -37,14 +37,14 @@ namespace Selridex.MobileApp.Views.nsOffice
         {
             // The city filter matches an office's OfficeIndex against the location's zipcode, so a
             // location is kept only if some office with the chosen CityID has that index.
-            var d = (from offAddr in StaticData.userSession.officeAddresses.
+            var officeAddresses = (from offAddr in StaticData.userSession.officeAddresses.
                             Where(x => x.lang.ToUpper() == StaticData.language.ToString())
                      join offLoc in StaticData.userSession.officeLocations.Where(x => cityId == null || StaticData.userSession.offices.Any(o => o.OfficeIndex == x.zipcode && o.CityID == cityId.Value))
                      on offAddr.id equals offLoc.id
                      orderby offLoc.zipcode
                      select new { addr = offAddr, loc = offLoc }).ToList().Select(s => s.addr).ToList();
 
-            lstOffices.ItemsSource = d;
+            lstOffices.ItemsSource = officeAddresses;
         }
 
         private void loadCombos()
@@ -92,10 +92,10 @@ namespace Selridex.MobileApp.Views.nsOffice
         {
             try
             {
-                var r = await reLoadDataTask();
-                if (r != ResultCode.success)
+                var resultCode = await reLoadDataTask();
+                if (resultCode != ResultCode.success)
                 {
-                    await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(r);
+                    await UtilitiesLocal.displayErrorAlertAndLogutSessionTask(resultCode);
                 }
                 else
                 {

@@ -15,7 +15,7 @@ public partial class PaymentChoicePage : ContentPage
     /// Accepts digits with an optional one- or two-digit fraction, e.g. "10" or "10.05", but not
     /// "10." or ".5".
     /// </summary>
-    private Regex regex = new Regex(@"^[0-9]+(\.[0-9]{1,2})?$");
+    private Regex regexAmount = new Regex(@"^[0-9]+(\.[0-9]{1,2})?$");
     private PaymentOrg paymentOrg = PaymentOrg.undefined;
     List<PaymentMethodPartial> paymentMethodPartials = new List<PaymentMethodPartial>();
     string bankCardHashId;
@@ -39,7 +39,7 @@ public partial class PaymentChoicePage : ContentPage
         // Converted to decimal before dividing so 1250 shows as 12.5 rather than being cut to 12
         // by integer division.
         lblMinimalAmount.Text = $"{missAmount.ConvertTo<decimal>() / 100} ₾";
-        txtAmount.ValidationRegex = regex;
+        txtAmount.ValidationRegex = regexAmount;
         loadPaymentMethods();
         loadCombos();
         if (_transactionType == TransactionType.SaveCard)

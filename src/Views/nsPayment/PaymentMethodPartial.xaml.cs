@@ -66,9 +66,9 @@ public partial class PaymentMethodPartial : ContentView
         }
     }
 
-    void setSelection(bool ki)
+    void setSelection(bool isSelected)
     {
-        _isSelected = ki;
+        _isSelected = isSelected;
 
         if (_isSelected)
             UtilitiesLocal.SelectFrame(pnlMethod);

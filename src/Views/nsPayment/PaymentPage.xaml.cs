@@ -131,9 +131,9 @@ public partial class PaymentPage : ContentPage
 
     private Task closingTask()
     {
-        Task task1 = _reloadFunc.Invoke();
-        Task task2 = StaticData.userSession.uiControllsAndMethods.mainPageNavigation.PopToRootAsync();
-        return Task.WhenAll(task1, task2);
+        Task reloadTask = _reloadFunc.Invoke();
+        Task popTask = StaticData.userSession.uiControllsAndMethods.mainPageNavigation.PopToRootAsync();
+        return Task.WhenAll(reloadTask, popTask);
     }
 
     private void WebBrowser_Navigated(object sender, WebNavigatedEventArgs e)

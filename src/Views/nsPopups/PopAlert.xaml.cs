@@ -33,16 +33,16 @@ public partial class PopAlert : PopupPage
 
 	private void loadData(bool isError, string messageResource)
 	{
-		var val = imgAlert.Source as FontImageSource;
+		var iconSource = imgAlert.Source as FontImageSource;
 		if (isError)
 		{
-			val.Glyph = UtilitiesLocal.GetStringFromResources("_IconAlertError");
-			val.Color = UtilitiesLocal.GetColorFromResources("_AlertErrorColor");
+			iconSource.Glyph = UtilitiesLocal.GetStringFromResources("_IconAlertError");
+			iconSource.Color = UtilitiesLocal.GetColorFromResources("_AlertErrorColor");
 		}
 		else
 		{
-			val.Glyph = UtilitiesLocal.GetStringFromResources("_IconAlertOk");
-			val.Color = UtilitiesLocal.GetColorFromResources("_AlertOkColor");
+			iconSource.Glyph = UtilitiesLocal.GetStringFromResources("_IconAlertOk");
+			iconSource.Color = UtilitiesLocal.GetColorFromResources("_AlertOkColor");
 		}
 
 		// A key counts as translated only if the first loaded language has it; otherwise the text

@@ -28,12 +28,12 @@ public partial class TrackingMapPage : ContentPage
                                     .OrderByDescending(o => o.RouteDate.DateValue)
                                     .ToList();
 
-        // Only the newest entry starts expanded.
-        var forceExpand = true;
+        // Only the newest entry is drawn without the connecting line above it.
+        var isFirstRoute = true;
         foreach (var element in validRouteInfos) {
-            var control = new TrackingMapPartial(element, forceExpand);
+            var control = new TrackingMapPartial(element, isFirstRoute);
             pnlTrackings.Children.Add(control);
-            forceExpand = false;
+            isFirstRoute = false;
         }
     }
 }

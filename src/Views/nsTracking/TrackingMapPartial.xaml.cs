@@ -13,11 +13,11 @@ public partial class TrackingMapPartial : ContentView
 	/// Builds one timeline step. The first step has no predecessor, so the connecting line above it
 	/// is hidden.
 	/// </summary>
-	public TrackingMapPartial(RouteInfo routeInfo, bool isFirsRoute)
+	public TrackingMapPartial(RouteInfo routeInfo, bool isFirstRoute)
 	{
 		InitializeComponent();
 
-		if (isFirsRoute)
+		if (isFirstRoute)
 		{
 			grdLine.IsVisible = false;
 		}
@@ -26,9 +26,9 @@ public partial class TrackingMapPartial : ContentView
 		imageCode = StaticData.trackingIconMap[routeInfo.RouteTypeID];
 
 		// Single throws unless exactly one status entry matches this route type.
-		var routeInfo1 = StaticData.statusesResourceNames.Single(x => x.statusRouteTypeId == routeInfo.RouteTypeID);
+		var statusName = StaticData.statusesResourceNames.Single(x => x.statusRouteTypeId == routeInfo.RouteTypeID);
         // Dynamic resource binding lets the status text follow a change of language at runtime.
-        lblstatus.SetDynamicResource(Label.TextProperty, routeInfo1.statusResourceName);
+        lblstatus.SetDynamicResource(Label.TextProperty, statusName.statusResourceName);
 
         lblStatusDate.Text = routeInfo.RouteDate.DateValue.ToString();
 

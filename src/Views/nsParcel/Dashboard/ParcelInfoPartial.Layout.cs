@@ -39,7 +39,7 @@ namespace Selridex.MobileApp.Views.nsParcel.Dashboard
             gestureTap.Tapped += OnTapGestureRecognizerTapped;
         }
 
-        public void IsTransportationUnpaid()
+        public void HideStatusPanels()
         {
             this.lblTransport.IsVisible = false;
             this.pnlTransport.IsVisible = false;
