@@ -123,12 +123,9 @@ public partial class AppShell : Shell
 
         parcelsPage = new ParcelsPage();
         customerAddressesPage = new CustomerAddressesPage();
-        storageAddressesPage = new StorageAddressesPage();
         parcelHistoryPage = new ParcelHistoryPage();
         officesPage = new OfficesPage();
         paymentMethodsPage = new PaymentMethodsPage();
-        // storageAddressesPage is created a second time here. Only this second instance is added
-        // to its tab.
         storageAddressesPage = new StorageAddressesPage();
 
         tabParcels.Items.Add(new ShellContent()

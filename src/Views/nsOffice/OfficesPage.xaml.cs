@@ -42,7 +42,7 @@ namespace Selridex.MobileApp.Views.nsOffice
                      join offLoc in StaticData.userSession.officeLocations.Where(x => cityId == null || StaticData.userSession.offices.Any(o => o.OfficeIndex == x.zipcode && o.CityID == cityId.Value))
                      on offAddr.id equals offLoc.id
                      orderby offLoc.zipcode
-                     select new { addr = offAddr, loc = offLoc }).ToList().Select(s => s.addr).ToList();
+                     select offAddr).ToList();
 
             lstOffices.ItemsSource = officeAddresses;
         }
